@@ -1,0 +1,21 @@
+namespace NorleRel
+{
+    using System;
+
+    /// <summary>
+    /// Thrown when a required setting is not set.
+    /// </summary>
+    internal class SettingsAreNotSetException : Exception
+    {
+        public SettingsAreNotSetException(string properyName)
+        {
+            this.PropertyName = properyName;
+        }
+
+        public string PropertyName
+        {
+            get;
+            private set;
+        }
+    }
+}
