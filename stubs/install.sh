@@ -1,11 +1,16 @@
 #!/usr/bin/env bash
-# Installs what the product needs on Debian (Mono, Xvfb and the local servers) and runs the
-# set-up scripts of the stand-ins in stubs/. Safe to run again.
+# Installs what the product needs on Debian (Mono, Xvfb, the local servers and the tools of the
+# set-up scripts) and sets up and starts the stand-ins and servers in stubs/. Safe to run again.
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="mono-complete xvfb"
+packages="mono-complete xvfb curl openssl sqlite3 libsqlite3-0 python3-aiosmtpd"
 if ! dpkg -s $packages >/dev/null 2>&1; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
 fi
+
+bash VendorServer/setup.sh start
+bash mail/setup.sh start
+bash evernote/setup.sh install
+bash wordpress-host/setup.sh

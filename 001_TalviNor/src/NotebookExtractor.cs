@@ -146,6 +146,8 @@ namespace TalviNor
 					result = dataReader.GetValue(0).ToString();
 					break;
 				}
+				// The reader left after its first row keeps the database locked until it is closed.
+				dataReader.Close();
 			}
 
 			return result;
@@ -164,6 +166,7 @@ namespace TalviNor
 					result = dataReader.GetValue(0).ToString();
 					break;
 				}
+				dataReader.Close();
 			}
 
 			return result;
@@ -211,6 +214,7 @@ namespace TalviNor
 						stackName = dataReader.GetString(4);
 						break;
 					}
+					dataReader.Close();
 				}
 			}
 
@@ -245,6 +249,7 @@ namespace TalviNor
 						
 						break;
 					}
+					dataReader.Close();
 				}
 			}
 

@@ -13,6 +13,8 @@ namespace TalviNor
 			try
 			{
 				ProgramRunner container = new ProgramRunner();
+
+				TalviNorConfigProvider config = TalviNorConfigProvider.Instance;
 				
 				//setting app code. Used with stats.
 				int appCode = 0;

@@ -140,6 +140,32 @@ public class UtilsTests : IDisposable
     }
 
     [Fact]
+    public void EmailIsSentToTheMailServer()
+    {
+        string subject = "Test mail " + Guid.NewGuid().ToString("N");
+        EmailSender.SendEmail("app@tornevex.example", "secret", "App", "user@example.org", "User", subject, "Body");
+
+        string maildir = Path.Combine(Environment.GetEnvironmentVariable("MAIL_STATE")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mail-stand-in"), "maildir", "new");
+        Assert.Contains(Directory.GetFiles(maildir), f => File.ReadAllText(f).Contains(subject));
+    }
+
+    [Fact]
+    public void WebLinkIsHandedToTheBrowser()
+    {
+        string link = "https://www.vendor.example/" + Guid.NewGuid().ToString("N");
+        string opened = Path.Combine(Environment.GetEnvironmentVariable("TMPDIR") ?? "/tmp", "opened.log");
+        WebLinksOpener.OpenLink(link);
+
+        for (int i = 0; i < 50 && !(File.Exists(opened) && File.ReadAllText(opened).Contains(link)); i++)
+        {
+            Thread.Sleep(100);
+        }
+
+        Assert.Contains(link, File.ReadAllText(opened));
+    }
+
+    [Fact]
     public void LoggerWritesToTheProgramsLogFolder()
     {
         Logger.Error("failed {0} of {1}", 1, 2);

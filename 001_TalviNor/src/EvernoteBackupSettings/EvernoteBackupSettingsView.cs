@@ -10,16 +10,18 @@ namespace TalviNor.EvernoteBackupSettings
         {
             InitializeComponent();
 
-            notebooksToBackupCheckedListBox.SelectedIndexChanged +=
-                notebooksToBackupCheckedListBox_SelectedIndexChanged;
+            notebooksToBackupCheckedListBox.ItemCheck +=
+                notebooksToBackupCheckedListBox_ItemCheck;
 
             fullBackupTypeRadioButton.CheckedChanged += fullBackupTypeRadioButton_CheckedChanged;
             IncrementalRadioButton.CheckedChanged += IncrementalRadioButton_CheckedChanged;
         }
 
-        private void notebooksToBackupCheckedListBox_SelectedIndexChanged(object sender, EventArgs e)
+        private void notebooksToBackupCheckedListBox_ItemCheck(object sender, ItemCheckEventArgs e)
         {
-            RaiseEvent(SelectedNotebooksChanged);
+            // ItemCheck comes before the new state is applied (by click or by the space key), so
+            // the change is raised once it is in place.
+            BeginInvoke(new Action(() => RaiseEvent(SelectedNotebooksChanged)));
         }
 
         public void PopulateNotebooks(List<Notebook> notebooks)
