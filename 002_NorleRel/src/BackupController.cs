@@ -17,6 +17,8 @@ namespace NorleRel
 
     using WinSCP;
 
+    using Session = WinSCP.Session;
+
     #endregion
 
     /// <summary>
@@ -190,6 +192,7 @@ namespace NorleRel
                 {
                     Protocol = NorleRelConfigProvider.Instance.FTPProtocol,
                     HostName = NorleRelConfigProvider.Instance.FTPHostName,
+                    PortNumber = NorleRelConfigProvider.Instance.FTPPort,
                     UserName = NorleRelConfigProvider.Instance.FTPUserName,
                     Password = NorleRelConfigProvider.Instance.FTPPassword,
                     GiveUpSecurityAndAcceptAnySshHostKey = true

@@ -7,6 +7,7 @@ namespace Container
     using System.IO.Compression;
     using System.Threading.Tasks;
     using Utils;
+    using Utils = global::Utils;
 
     /// <summary>
     /// Zips the log directory and uploads it. Every failure is logged and swallowed, so callers

@@ -3,6 +3,7 @@ namespace Container
     using System;
     using System.Windows.Forms;
     using Utils;
+    using Utils = global::Utils;
     using Container.HelpControl;
     using Container.StatusControl;
     using Container.SettingsControl;
@@ -76,6 +77,10 @@ namespace Container
                 this.Size = sysInfo.CustomMainFormSize;
             }
 
+            // Tab pages take their real size once the tab control has a handle (Mono sizes them
+            // only then); the Settings view's splitter below is placed against that size.
+            IntPtr tabControlHandle = this.mainTabControl.Handle;
+
             // Create and attach Status tab
             StatusView statusView = CreateStatusView(backupController);
             this.statusTab.Controls.Add(statusView);
@@ -90,7 +95,7 @@ namespace Container
             }
 
             // Create and attach Cloud Backup tab
-            var cloudBackupControl = new CloudBackupControl();
+            var cloudBackupControl = new CloudBackupControl.CloudBackupControl();
             cloudBackupControl.Dock = DockStyle.Fill;
             this.cloudBackupTab.Controls.Add(cloudBackupControl);
 

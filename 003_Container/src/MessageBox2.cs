@@ -6,6 +6,7 @@ namespace Container
     using System.Windows.Forms;
     using JoeBlogs;
     using Utils;
+    using Utils = global::Utils;
 
     public class MessageBox2 : BaseFontForm
     {

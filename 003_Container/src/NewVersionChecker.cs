@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 
 using Updater = Utils.Updater;
-using LicenseController;
+using LicenseType = Container.LicenseController.LicenseType;
 using Utils;
 using Humanizer;
 

@@ -144,6 +144,9 @@ namespace NorleRel.WordpressBackupSettings
             var configView = new WPSettingsConfiguratorView();
             var presenter = new WPSettingsPresenter(model, configView);
             configView.ShowDialog();
+
+            // Show what is stored now (saved edits, or the unchanged values after Cancel).
+            new WPSettingsPresenter(model, this);
         }
     }
 }

@@ -92,11 +92,11 @@ namespace NorleRel.WordpressBackupSettings
             {
                 view.SetFTPUserName("ftpuser", true);
             }
-            // The stored password never reaches the view; the same mask appears either way, and
-            // only the hint flag shows whether a password exists.
+            // The stored password goes to the view in full (the views mask it), so saving the
+            // dialog again keeps it; the hint flag shows whether a password exists.
             if (model.Config.FTPPassword_IsSet())
             {
-                view.SetFTPPassword("*******", false);
+                view.SetFTPPassword(model.Config.FTPPassword, false);
             }
             else
             {
@@ -121,7 +121,7 @@ namespace NorleRel.WordpressBackupSettings
             }
             if (model.Config.SSHPassword_IsSet())
             {
-                view.SetSSHPassword("*******", false);
+                view.SetSSHPassword(model.Config.SSHPassword, false);
             }
             else
             {
@@ -154,7 +154,7 @@ namespace NorleRel.WordpressBackupSettings
             }
             if (model.Config.MySQLPassword_IsSet())
             {
-                view.SetMySQLPassword("*******", false);
+                view.SetMySQLPassword(model.Config.MySQLPassword, false);
             }
             else
             {

@@ -69,7 +69,11 @@ namespace Container.SettingsControl
         /// </summary>
         public void SetCustomSettingsControl(UserControl customControl)
         {
+            // Mono gives the fixed Panel2 the whole height when Panel1 is shown again, so the
+            // designer's splitter distance is put back.
+            int splitterDistance = splitContainer1.SplitterDistance;
             splitContainer1.Panel1Collapsed = false;
+            splitContainer1.SplitterDistance = splitterDistance;
             customControl.Dock = DockStyle.Fill;
             this.customSettingsGroupBox.Controls.Add(customControl);
         }

@@ -31,13 +31,14 @@ namespace Utils
         }
 
         /// <summary>
-        /// %LOCALAPPDATA%\&lt;entry assembly name&gt;\Logs, created when missing.
+        /// %APPDATA%\&lt;entry assembly name&gt;\Logs, created when missing; kept out of
+        /// %LOCALAPPDATA%, where the settings migration looks for the newest 2.1 user.config.
         /// </summary>
         public static string GetFullLogDirectoryName()
         {
             Assembly entryAssembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
             string directory = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                 entryAssembly.GetName().Name,
                 "Logs");
             Directory.CreateDirectory(directory);
