@@ -22,8 +22,6 @@ namespace Container
 
         private static readonly IntPtr HWND_BROADCAST = (IntPtr)0xffff;
 
-        private static Mutex singleInstanceMutex = null;
-
         public event EventHandler<InitInfoEventArgs> InitInfoRequired;
 
         public void Run()
@@ -39,14 +37,28 @@ namespace Container
             WM_SHOWFIRSTINSTANCE = RegisterShowFirstInstanceMessage(programName);
 
             bool createdNew;
-            singleInstanceMutex = new Mutex(true, "Local\\" + programName + "_SingleInstance", out createdNew);
-            if (!createdNew)
+            using (Mutex singleInstanceMutex = new Mutex(true, "Local\\" + programName + "_SingleInstance", out createdNew))
             {
-                Logger.Trace("ProgramRunner.Run: {0} is already running; asking it to show itself", programName);
-                PostShowFirstInstance();
-                return;
+                if (!createdNew)
+                {
+                    Logger.Trace("ProgramRunner.Run: {0} is already running; asking it to show itself", programName);
+                    PostShowFirstInstance();
+                    return;
+                }
+
+                RunFirstInstance();
+                singleInstanceMutex.ReleaseMutex();
             }
 
+            Logger.Trace("ProgramRunner.Run end");
+        }
+
+        /// <summary>
+        /// Prepares the settings, the licence and the version checker, joins the licence to the
+        /// backup loop and runs the main window until the program exits.
+        /// </summary>
+        private void RunFirstInstance()
+        {
             // Settings are prepared (and migrated from 2.1) before the program's own models read or
             // write them in InitInfoRequired.
             ConfigProvider.Instance.Initialize();
@@ -80,10 +92,12 @@ namespace Container
             licenseController.ProcessingAllowed += (o, e) => backupController.StartBackupOperations();
             licenseController.ProcessingDisallowed += (o, e) => backupController.StopBackupOperationsDueInvalidLicense(sysInfo.LicenseExpiredActionMessage);
 
-            Application.Run(new MainForm(sysInfo, backupController, licenseController, versionChecker));
+            MainForm mainForm = new MainForm(sysInfo, backupController, licenseController, versionChecker);
+            Application.Run(mainForm);
 
-            GC.KeepAlive(singleInstanceMutex);
-            Logger.Trace("ProgramRunner.Run end");
+            // The tray icon leaves with the window; left to the finalizer it outlives the display
+            // (under Mono the exit then hangs).
+            mainForm.notifyIcon.Dispose();
         }
 
         private static int RegisterShowFirstInstanceMessage(string programName)
