@@ -15,7 +15,7 @@ exe="$dir/bin/Debug/net48/$app.exe"
 [ -f "$exe" ] || dotnet build "$dir/$app.csproj" -nologo -v q
 
 export MONO_IOMAP=all
-export PATH="$PWD/stubs/bin:$PATH"
+export PATH="$PWD/stubs/bin:$PWD/stubs/mysqlagent:$PATH"
 if [ -z "${DISPLAY:-}" ]; then
   exec xvfb-run -a -s "-screen 0 1024x768x24" mono "$exe" "$@"
 fi

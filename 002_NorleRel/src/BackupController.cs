@@ -392,7 +392,7 @@ namespace NorleRel
 
             string arguments =
                 string.Format(
-                    @"-verbose -R -P {0} -h localhost -u {1} -p {2} --password={3} --result-file={4}", 
+                    @"--verbose -R -P {0} -h localhost -u {1} -p {2} --password={3} --result-file={4}", 
                     this.forwardedPort, 
                     QuoteArgument(NorleRelConfigProvider.Instance.MySQLUserName), 
                     QuoteArgument(NorleRelConfigProvider.Instance.MySQLDatabaseName), 

@@ -32,12 +32,15 @@ fi
 
 mkdir -p "$HOST_DIR" "$RUN_DIR" /run/sshd /var/run/vsftpd/empty
 
+# Stops the server a pid file names, if that process is still the server ($2) started here.
 stop_pidfile() {
-    if [ -f "$1" ]; then
-        kill "$(cat "$1")" 2>/dev/null || true
-        for i in $(seq 1 50); do kill -0 "$(cat "$1")" 2>/dev/null || break; sleep 0.2; done
-        rm -f "$1"
+    local pid
+    pid=$(cat "$1" 2>/dev/null) || return 0
+    if [ -n "$pid" ] && grep -qa "$2" "/proc/$pid/cmdline" 2>/dev/null; then
+        kill "$pid" 2>/dev/null || true
+        for i in $(seq 1 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.2; done
     fi
+    rm -f "$1"
 }
 
 wait_port() {
@@ -85,7 +88,7 @@ AllowUsers $WP_USER
 AllowTcpForwarding yes
 Subsystem sftp internal-sftp
 CONF
-stop_pidfile "$RUN_DIR/sshd.pid"
+stop_pidfile "$RUN_DIR/sshd.pid" "$HOST_DIR/sshd_config"
 /usr/sbin/sshd -f "$HOST_DIR/sshd_config"
 
 # --- vsftpd on its own port for the same user ---
@@ -111,7 +114,7 @@ userlist_deny=NO
 userlist_file=$HOST_DIR/vsftpd.users
 CONF
 echo "$WP_USER" > "$HOST_DIR/vsftpd.users"
-stop_pidfile "$RUN_DIR/vsftpd.pid"
+stop_pidfile "$RUN_DIR/vsftpd.pid" "$HOST_DIR/vsftpd.conf"
 nohup vsftpd "$HOST_DIR/vsftpd.conf" >/dev/null 2>&1 &
 echo $! > "$RUN_DIR/vsftpd.pid"
 
@@ -123,7 +126,7 @@ if [ ! -d "$DATADIR/mysql" ]; then
     mariadb-install-db --user=mysql --datadir="$DATADIR" --auth-root-authentication-method=socket >/dev/null
 fi
 chown mysql:mysql "$RUN_DIR"
-stop_pidfile "$RUN_DIR/mariadb.pid"
+stop_pidfile "$RUN_DIR/mariadb.pid" "$DATADIR"
 nohup mariadbd --no-defaults --user=mysql --datadir="$DATADIR" --port=$DB_PORT --bind-address=127.0.0.1 \
     --socket="$RUN_DIR/mariadb.sock" --pid-file="$RUN_DIR/mariadb.pid" --log-error="$HOST_DIR/mariadb.err" \
     >/dev/null 2>&1 &

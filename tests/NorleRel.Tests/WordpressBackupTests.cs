@@ -35,6 +35,9 @@ public class WordpressBackupTests : IDisposable
 
         Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "mysqlagent") + ":" + Environment.GetEnvironmentVariable("PATH"));
 
+        // The dialogs run without a message loop here, so awaits must not wait for one.
+        WindowsFormsSynchronizationContext.AutoInstall = false;
+
         // Program.cs makes the program's config provider first.
         var config = NorleRelConfigProvider.Instance;
 
