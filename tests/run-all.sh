@@ -19,7 +19,7 @@ for part in Utils Container TalviNor NorleRel; do
 done
 
 # One closing line for the whole run.
-awk -F'[:,]' '/Total: [0-9]+, Errors/ { t += $3; e += $5; f += $7; s += $9 }
+awk -F'[:,]' '/Total: [0-9]+, Errors/ { t += $2; e += $4; f += $6; s += $8 }
   END { printf "Tests: %d passed, %d failed, %d skipped\n", t - e - f - s, e + f, s }' "$summary"
 grep -qE 'Total: [0-9]+, Errors: 0, Failed: 0' "$summary" || status=1
 rm -f "$summary"
