@@ -20,7 +20,7 @@ set -euo pipefail
 HERE="$(cd "$(dirname "$0")" && pwd)"
 STATE="${VENDOR_STATE:-$HOME/.vendor-stand-in}"
 HOSTS="www.vendor.example stat.example"
-mkdir -p "$STATE/deploy" "$STATE/received"
+mkdir -p "$STATE/deploy" "$STATE/received/uploads" "$STATE/received/posts"
 
 # Debian packages used here (mono-complete brings cert-sync and csharp).
 for tool in python3:python3 openssl:openssl curl:curl update-ca-certificates:ca-certificates cert-sync:mono-complete csharp:mono-complete; do
