@@ -23,7 +23,11 @@ command -v sqlite3 >/dev/null || { apt-get update -qq && apt-get install -y -qq 
 q() { printf "'%s'" "${1//\'/\'\'}"; }   # SQL string literal
 x() { local t="${1//&/&amp;}"; t="${t//</&lt;}"; q "${t//>/&gt;}"; }   # text as an ENML literal
 now="strftime('%Y%m%dT%H%M%SZ','now')"
-reg() { csharp -e "var R = Microsoft.Win32.Registry.CurrentUser; $1"; }
+# Tried up to three times: Mono's csharp now and then crashes on its way out (its timer thread).
+reg() {
+  for _ in 1 2 3; do csharp -e "var R = Microsoft.Win32.Registry.CurrentUser; $1" && return 0; done
+  return 1
+}
 
 case "${1:-install}" in
 install)
