@@ -188,6 +188,36 @@ public class ContainerTests : IDisposable
         }
     }
 
+    class KeyView : Container.HelpControl.InputLicense.IInputLicenseView
+    {
+        public event Action KeyInserted;
+        public string Key { get; set; }
+        public string Error;
+        public bool Closed;
+        public void Insert(string key) { Key = key; KeyInserted(); }
+        public void ShowView() { }
+        public void CloseView() => Closed = true;
+        public void ShowError(string message) => Error = message;
+        public void Dispose() { }
+    }
+
+    [Fact]
+    public void WrongLicenceKey_IsRefused_AndTheStoredLicenceStays()
+    {
+        var controller = new LicenseController();
+        Func<string> stored = () => ConfigProvider.Instance.SystemProp_IsSet() ? ConfigProvider.Instance.SystemProp : null;
+        string before = stored();
+        var view = new KeyView();
+        new Container.HelpControl.InputLicense.InputLicensePresenter(
+            new Container.HelpControl.InputLicense.InputLicenseModel(controller), view);
+
+        view.Insert("AAAA-BBBB-CCCC-DDDD");
+
+        Assert.Equal("You have entered an invalid license key.", view.Error);
+        Assert.False(view.Closed);
+        Assert.Equal(before, stored());
+    }
+
     [Fact]
     public void FirstStart_MigratesTheNewest21UserConfig_AndSettingsAreKeptInTheProgramsOwnFile()
     {
