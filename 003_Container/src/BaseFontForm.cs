@@ -10,7 +10,7 @@ namespace Container
     {
         public BaseFontForm()
         {
-            this.Font = new Font("Tahoma", 8F, FontStyle.Regular, GraphicsUnit.Point);
+            this.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point);
         }
     }
 }

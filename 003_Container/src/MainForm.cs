@@ -31,6 +31,11 @@ namespace Container
         private SystemInfo sysInfo = null;        
         private System.ComponentModel.IContainer components = null;
  
+        /// <summary>
+        /// The Settings tab's height in InitializeComponent.
+        /// </summary>
+        private const int DesignerSettingsTabHeight = 226;
+
         public MainForm(SystemInfo sysInfo
             ,BackupControllerBase backupController
             ,LicenseController licenseController
@@ -88,10 +93,13 @@ namespace Container
             SettingsView settingsView = CreateSettingsView(backupController);
             this.settingsTab.Controls.Add(settingsView);
 
-            // Zero means the designer splitter position is kept.
+            // Zero means the designer splitter position is kept. The custom distance is meant for
+            // the page at its designer height; the fixed lower panel leaves what the page has grown
+            // since to the upper one.
             if (sysInfo.CustomSplitterDistance != 0)
             {
-                settingsView.splitContainer1.SplitterDistance = sysInfo.CustomSplitterDistance;
+                settingsView.splitContainer1.SplitterDistance = sysInfo.CustomSplitterDistance
+                    + this.settingsTab.Height - DesignerSettingsTabHeight;
             }
 
             // Create and attach Cloud Backup tab

@@ -46,10 +46,6 @@ namespace NorleRel.WordpressBackupSettings
         public WPSettingsDisplayView()
         {
             this.InitializeComponent();
-
-            // Where the settings tab gives the panel less room than its designer size (wider
-            // fonts, a custom splitter), the Configure button is reached by scrolling.
-            this.AutoScroll = true;
         }
 
         public void SetSSHHostName(string host, bool isHint)
