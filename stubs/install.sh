@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="mono-complete xvfb fonts-wine curl openssl sqlite3 libsqlite3-0 python3-aiosmtpd"
+packages="mono-complete xvfb fontconfig fonts-wine curl openssl sqlite3 libsqlite3-0 python3-aiosmtpd"
 if ! dpkg -s $packages >/dev/null 2>&1; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
