@@ -24,6 +24,37 @@ namespace Container
             this.messageLabel.LinkArea = new LinkArea(0, 0);
         }
 
+        /// <summary>
+        /// A box with a header and a message, as the dialogs show a validation error.
+        /// </summary>
+        public static void ShowMessage(string headerText, string message, string caption)
+        {
+            using (MessageBox2 mb = new MessageBox2())
+            {
+                mb.SetHeader(headerText);
+                mb.AddText(message);
+                mb.Text = caption;
+                mb.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// A box whose message holds a web link between two texts, as the dialogs show a failed
+        /// send.
+        /// </summary>
+        public static void ShowWithLink(string headerText, string textBeforeLink, string onlineLink, string textAfterLink, string caption)
+        {
+            using (MessageBox2 mb = new MessageBox2())
+            {
+                mb.SetHeader(headerText);
+                mb.Text = caption;
+                mb.AddText(textBeforeLink);
+                mb.SetLink(onlineLink);
+                mb.AddText(textAfterLink);
+                mb.ShowDialog();
+            }
+        }
+
         public void SetHeader(string text)
         {
             this.headerLabel.Text = text;

@@ -86,13 +86,7 @@ namespace Container.HelpControl.Feedback
 
         public void ShowValidationError(string headerText, string validationMessage, string validationCaption)
         {
-            using (MessageBox2 mb = new MessageBox2())
-            {
-                mb.SetHeader(headerText);
-                mb.AddText(validationMessage);
-                mb.Text = validationCaption;
-                mb.ShowDialog();
-            }
+            MessageBox2.ShowMessage(headerText, validationMessage, validationCaption);
         }
 
         public void ShowView()
@@ -137,15 +131,7 @@ namespace Container.HelpControl.Feedback
                                     string textAfterLink,
                                     string formCaption)
         {
-            using (MessageBox2 mb = new MessageBox2())
-            {
-                mb.SetHeader(headerText);
-                mb.Text = formCaption;
-                mb.AddText(textBeforeLink);
-                mb.SetLink(onlineLink);
-                mb.AddText(textAfterLink);
-                mb.ShowDialog();
-            }
+            MessageBox2.ShowWithLink(headerText, textBeforeLink, onlineLink, textAfterLink, formCaption);
         }
 
         /// <summary>
