@@ -104,8 +104,12 @@ case "${1:-start}" in
         cp -r "$project/bin/Debug/net48" "$dir/$version"
         printf '<?xml version="1.0"?>\n<LauncherConfig xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance" xmlns:xsd="http://www.w3.org/2001/XMLSchema">\n  <AppFolderName>%s</AppFolderName>\n</LauncherConfig>\n' \
             "$version" > "$dir/launcher.config"
-        csharp -e "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\${app_id}_is1\");
-            k.SetValue(\"DisplayName\", \"${app} version ${version}\"); k.SetValue(\"DisplayVersion\", \"${version}\"); k.Close();"
+        # Tried up to three times: Mono's csharp now and then crashes on its way out.
+        for try in 1 2 3; do
+            csharp -e "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\${app_id}_is1\");
+            k.SetValue(\"DisplayName\", \"${app} version ${version}\"); k.SetValue(\"DisplayVersion\", \"${version}\"); k.Close();" && break
+            [ "$try" = 3 ] && exit 1
+        done
         echo "installed: cd $dir/$version && MONO_IOMAP=all mono $app.exe" ;;
     *) sed -n '2,18p' "$0"; exit 2 ;;
 esac
