@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -410,9 +411,25 @@ namespace TalviNor
             }
         }
 
+        /// <summary>
+        /// Oldest backup file name if exists, empty string otherwise. Backups are the .enex files
+        /// named by backupFileNameFormat anywhere under the destination (stack\notebook\).
+        /// </summary>
         public override string GetOldestBackupFile()
         {
             var result = String.Empty;
+            var oldestBackupAt = DateTime.MaxValue;
+
+            foreach (var file in Directory.EnumerateFiles(this.settingsModel.BackupDestination, "*.enex", SearchOption.AllDirectories))
+            {
+                DateTime backupAt;
+                if (DateTime.TryParseExact(Path.GetFileName(file), BackupController.backupFileNameFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out backupAt)
+                    && backupAt < oldestBackupAt)
+                {
+                    oldestBackupAt = backupAt;
+                    result = file;
+                }
+            }
 
             return result;
         }
@@ -468,6 +485,7 @@ namespace TalviNor
             {
                 // Throws NullReferenceException if the key exists but has no "Path" value.
                 string evernotePath = reg.GetValue("Path").ToString();
+                reg.Close();
                 pathToEnscript = Path.Combine(evernotePath, enScriptExecutableName);
 
                 var info = FileVersionInfo.GetVersionInfo(pathToEnscript);

@@ -4,6 +4,7 @@ namespace NorleRel
 
     using System;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -40,6 +41,11 @@ namespace NorleRel
         /// </summary>
         private string mysqldumpOutput = string.Empty;
 
+        /// <summary>
+        /// Each backup is a folder named by its start time, e.g. 2024_March_05-14_30_00.
+        /// </summary>
+        private const string BackupDirectoryFormat = "yyyy_MMMM_dd-HH_mm_ss";
+
         #endregion
 
         #region Constructors and Destructors
@@ -63,7 +69,21 @@ namespace NorleRel
         /// <returns>Oldest backup file name if exists, empty string otherwise.</returns>
         public override string GetOldestBackupFile()
         {
-            return string.Empty;
+            string result = string.Empty;
+            DateTime oldestBackupAt = DateTime.MaxValue;
+
+            foreach (string directory in Directory.EnumerateDirectories(this.settingsModel.BackupDestination))
+            {
+                DateTime backupAt;
+                if (DateTime.TryParseExact(Path.GetFileName(directory), BackupDirectoryFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out backupAt)
+                    && backupAt < oldestBackupAt)
+                {
+                    oldestBackupAt = backupAt;
+                    result = directory;
+                }
+            }
+
+            return result;
         }
 
         /// <summary>
@@ -146,10 +166,9 @@ namespace NorleRel
         {
             Logger.Trace("BackupController.PrepareBackupDirectory begin");
 
-            string formatPattern = "yyyy_MMMM_dd-HH_mm_ss";
             string backupDirectory = Path.Combine(
                 this.settingsModel.BackupDestination, 
-                DateTime.Now.ToString(formatPattern));
+                DateTime.Now.ToString(BackupDirectoryFormat));
 
             Logger.Trace("BackupController.PrepareBackupDirectory: backupDirectory: {0}", backupDirectory);
             if (Directory.Exists(backupDirectory))

@@ -101,11 +101,16 @@ namespace Container
         {
             Logger.Trace("BackupController.StartBackupOperations begin");
 
-            // Guards against starting a second polling loop; once stopped, the cancelled token
-            // source is never replaced, so a later start ends its loop at the first delay.
+            // Guards against starting a second polling loop; a start after a stop gets a fresh
+            // token source, since the stop cancelled the old one.
             if (!isBackupOperationsAllowed)
             {
                 isBackupOperationsAllowed = true;
+
+                if (cancellationTokenSource.IsCancellationRequested)
+                {
+                    cancellationTokenSource = new CancellationTokenSource();
+                }
 
                 RaiseEvent(BackupSystemStarted);
 
@@ -371,7 +376,16 @@ namespace Container
 
                             try
                             {
-                                System.IO.File.Delete(oldestBackupFile);
+                                // A backup may be a folder (with its contents) or a single file.
+                                if (System.IO.Directory.Exists(oldestBackupFile))
+                                {
+                                    System.IO.Directory.Delete(oldestBackupFile, true);
+                                }
+                                else
+                                {
+                                    System.IO.File.Delete(oldestBackupFile);
+                                }
+
                                 Logger.Trace("BackupControllerBase.DeleteOldestBackupIfNecessary done", oldestBackupFile);
                             }
                             catch (Exception ex)

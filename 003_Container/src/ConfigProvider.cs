@@ -646,8 +646,8 @@ namespace Container
 		}
 
 		/// <summary>
-		/// Depth-first search of every file under each subdirectory of directory; files sitting
-		/// directly in the starting directory are not looked at. Ties keep the first file found.
+		/// Depth-first search of every user.config file under each subdirectory of directory; files
+		/// sitting directly in the starting directory are not looked at. Ties keep the first file found.
 		/// </summary>
 		void FindNewestFile(string directory, ref string newestFileName)
 		{
@@ -655,7 +655,7 @@ namespace Container
 
 			foreach (string versionDirectory in versionDirectories)
 			{
-				string[] configFiles = Directory.GetFiles(versionDirectory);
+				string[] configFiles = Directory.GetFiles(versionDirectory, "user.config");
 
 				foreach (string configFile in configFiles)
 				{

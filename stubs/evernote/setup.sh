@@ -21,7 +21,7 @@ EVERNOTE_KEY='Software\Evernote\Evernote'
 command -v sqlite3 >/dev/null || { apt-get update -qq && apt-get install -y -qq sqlite3 libsqlite3-0; }
 
 q() { printf "'%s'" "${1//\'/\'\'}"; }   # SQL string literal
-x() { local t="${1//&/&amp;}"; t="${t//</&lt;}"; q "${t//>/&gt;}"; }   # text as an ENML literal
+x() { local t="${1//&/"&amp;"}"; t="${t//</"&lt;"}"; q "${t//>/"&gt;"}"; }   # text as an ENML literal
 now="strftime('%Y%m%dT%H%M%SZ','now')"
 # Tried up to three times: Mono's csharp now and then crashes on its way out (its timer thread).
 reg() {

@@ -234,6 +234,11 @@ public class ContainerTests : IDisposable
                 + "</Container.Properties.Settings></userSettings></configuration>");
         }
         File.SetLastWriteTime(oldConfig, DateTime.Now - TimeSpan.FromDays(1));
+        // Under Mono the search starts at ~/.local/share, where other programs keep newer files.
+        string otherFile = Path.Combine(dataHome, "Evernote", "Databases", "alice.exb");
+        Directory.CreateDirectory(Path.GetDirectoryName(otherFile));
+        File.WriteAllText(otherFile, "SQLite format 3");
+        File.SetLastWriteTime(otherFile, DateTime.Now + TimeSpan.FromDays(1));
 
         ConfigProvider.Instance.Initialize();
 
@@ -280,6 +285,26 @@ public class ContainerTests : IDisposable
         Assert.Equal(1, disallowed);
         await status.RunNowAsync();
         Assert.Equal(1, controller.Backups);
+    }
+
+    [Fact]
+    public void Loop_StartedAgainAfterAStop_RunsTheBackupWhenItFallsDue()
+    {
+        var (controller, status, settings) = Join();
+        status.NextBackupAt = DateTime.Now + TimeSpan.FromDays(1);
+        controller.StartBackupOperations();
+        controller.StopBackupOperationsDueInvalidLicense("Backup is not performed");
+
+        status.NextBackupAt = DateTime.Now + TimeSpan.FromSeconds(2);
+        controller.StartBackupOperations();
+        try
+        {
+            WaitFor(() => controller.Backups == 1, "the backup after the new start");
+        }
+        finally
+        {
+            controller.StopBackupOperationsDueInvalidLicense("test over");
+        }
     }
 
     [Theory]

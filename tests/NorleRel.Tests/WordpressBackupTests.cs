@@ -178,6 +178,23 @@ public class WordpressBackupTests : IDisposable
     }
 
     [Fact]
+    public async Task TheOldestBackupIsTrimmedWhenTheFolderTakesMoreThanAThirdOfTheDisk()
+    {
+        string oldest = Path.Combine(destination, new DateTime(2020, 1, 1).ToString("yyyy_MMMM_dd-HH_mm_ss"));
+        Directory.CreateDirectory(Path.Combine(oldest, "data"));
+        using (FileStream sparse = File.Create(Path.Combine(oldest, "backup.sql")))
+        {
+            sparse.SetLength(new DriveInfo(Path.GetPathRoot(destination)).TotalSize / 2);
+        }
+
+        Configure(Protocol.Sftp);
+        string backup = await BackupAsync();
+
+        Assert.NotEqual(oldest, backup);
+        AssertSiteCopied(backup);
+    }
+
+    [Fact]
     public async Task AnEmptySettingIsNamed()
     {
         Configure(Protocol.Sftp);

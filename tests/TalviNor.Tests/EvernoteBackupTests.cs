@@ -20,7 +20,6 @@ using Xunit;
 
 public class EvernoteBackupTests : IDisposable
 {
-    const string AppPaths = @"Software\Microsoft\Windows\CurrentVersion\App Paths\ENScript.exe";
     const string EvernoteKey = @"Software\Evernote\Evernote";
 
     readonly string destination = Path.Combine(Path.GetTempPath(), "talvinor-tests-" + Guid.NewGuid().ToString("N"));
@@ -111,7 +110,10 @@ public class EvernoteBackupTests : IDisposable
     [Fact]
     public async Task WithoutEvernoteTheStatusSaysWhy()
     {
-        Registry.CurrentUser.DeleteSubKeyTree(AppPaths);
+        // Uninstalled by another process after a backup that found it.
+        await controller.RunBackupAsync();
+        Assert.Null(status.LastErrorText);
+        Evernote("uninstall");
         try
         {
             await controller.RunBackupAsync();
@@ -129,6 +131,28 @@ public class EvernoteBackupTests : IDisposable
         {
             Evernote("install");
         }
+    }
+
+    [Fact]
+    public async Task TheOldestBackupIsTrimmedWhenTheFolderTakesMoreThanAThirdOfTheDisk()
+    {
+        string recipes = Path.Combine(destination, "Home", "Recipes");
+        Directory.CreateDirectory(recipes);
+        string oldest = Path.Combine(recipes, new DateTime(2020, 1, 1).ToString("yyyy_MMMM_dd-HH_mm_ss") + ".enex");
+        string other = Path.Combine(recipes, "notes.enex");
+        using (FileStream sparse = File.Create(oldest))
+        {
+            sparse.SetLength(new DriveInfo(Path.GetPathRoot(destination)).TotalSize / 2);
+        }
+        File.WriteAllText(other, "not a backup");
+        model.SetBackupType(BackupType.Full);
+
+        await controller.RunBackupAsync();
+
+        Assert.Null(status.LastErrorText);
+        Assert.False(File.Exists(oldest));
+        Assert.True(File.Exists(other));
+        Assert.Equal(new[] { "Pancakes", "Tomato soup" }, Titles(Directory.GetFiles(recipes).Single(f => f != other)));
     }
 
     [Fact]
