@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -417,21 +416,9 @@ namespace TalviNor
         /// </summary>
         public override string GetOldestBackupFile()
         {
-            var result = String.Empty;
-            var oldestBackupAt = DateTime.MaxValue;
-
-            foreach (var file in Directory.EnumerateFiles(this.settingsModel.BackupDestination, "*.enex", SearchOption.AllDirectories))
-            {
-                DateTime backupAt;
-                if (DateTime.TryParseExact(Path.GetFileName(file), BackupController.backupFileNameFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out backupAt)
-                    && backupAt < oldestBackupAt)
-                {
-                    oldestBackupAt = backupAt;
-                    result = file;
-                }
-            }
-
-            return result;
+            return GetOldestBackupByName(
+                Directory.EnumerateFiles(this.settingsModel.BackupDestination, "*.enex", SearchOption.AllDirectories),
+                BackupController.backupFileNameFormat);
         }
 
         private string GetPathToEmbeddedENScript(string pathToENScript)

@@ -4,7 +4,6 @@ namespace NorleRel
 
     using System;
     using System.Diagnostics;
-    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -69,21 +68,7 @@ namespace NorleRel
         /// <returns>Oldest backup file name if exists, empty string otherwise.</returns>
         public override string GetOldestBackupFile()
         {
-            string result = string.Empty;
-            DateTime oldestBackupAt = DateTime.MaxValue;
-
-            foreach (string directory in Directory.EnumerateDirectories(this.settingsModel.BackupDestination))
-            {
-                DateTime backupAt;
-                if (DateTime.TryParseExact(Path.GetFileName(directory), BackupDirectoryFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out backupAt)
-                    && backupAt < oldestBackupAt)
-                {
-                    oldestBackupAt = backupAt;
-                    result = directory;
-                }
-            }
-
-            return result;
+            return GetOldestBackupByName(Directory.EnumerateDirectories(this.settingsModel.BackupDestination), BackupDirectoryFormat);
         }
 
         /// <summary>

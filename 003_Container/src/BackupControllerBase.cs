@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using Utils;
@@ -78,6 +80,29 @@ namespace Container
         /// It is needed to remove the file if necessary.
         /// </summary>
         public abstract string GetOldestBackupFile();
+
+        /// <summary>
+        /// The path whose name is a time stamp in nameFormat, earliest first; empty string when no
+        /// name is one. Paths with other names are not backups and are never returned.
+        /// </summary>
+        protected static string GetOldestBackupByName(IEnumerable<string> paths, string nameFormat)
+        {
+            string result = string.Empty;
+            DateTime oldestBackupAt = DateTime.MaxValue;
+
+            foreach (string path in paths)
+            {
+                DateTime backupAt;
+                if (DateTime.TryParseExact(System.IO.Path.GetFileName(path), nameFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out backupAt)
+                    && backupAt < oldestBackupAt)
+                {
+                    oldestBackupAt = backupAt;
+                    result = path;
+                }
+            }
+
+            return result;
+        }
 
         /// <summary>
         /// Sets the settings model.
