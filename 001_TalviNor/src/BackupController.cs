@@ -224,7 +224,7 @@ namespace TalviNor
 
         /// <summary>
         /// If neither export produced a file, no output file is written. The temporary files are
-        /// removed in every case.
+        /// removed unless merging them failed; then they stay and the backup fails.
         /// </summary>
         private async Task MergeEnexesAsync(string enexFileNameNew, string udpatedFileNameNew, string enexFileName)
         {
@@ -258,7 +258,7 @@ namespace TalviNor
         /// <summary>
         /// Starts from the updated-notes document and appends new notes whose full XML text is not
         /// already there. Notes are compared text to text, so the cost grows with the product of
-        /// the two counts. Any parse or IO error is logged and swallowed, leaving no merged file.
+        /// the two counts. Any parse or IO error is logged and rethrown, so the backup fails.
         /// </summary>
         public static void MergeTwoEnexes(string enexFileNameNew, string enexFileNameUpd, string enexFileName)
         {
@@ -298,6 +298,7 @@ namespace TalviNor
             catch (Exception ex)
             {
                 Logger.Error("BackupController.MergeTwoEnexes: {0}", ex.ToString());
+                throw;
             }
 
             Logger.Trace("BackupController.MergeTwoEnexes end; total execution time " + (DateTime.Now - startTime).ToString(@"hh\:mm\:ss"));
@@ -372,6 +373,7 @@ namespace TalviNor
                 }
 
                 this.LogFileSize(fileName);
+                procEnscript.Dispose();
             });
 
             Logger.Trace("BackupController.RunBackupSync end; total execution time: " + (DateTime.Now - startTime).ToString(@"hh\:mm\:ss"));

@@ -64,6 +64,7 @@ namespace TalviNor
 						// query.
 						notebookUIDs.Add(dataReader.GetInt64(0));
 					}
+					dataReader.Close();
 				}
 
 				Utils.Logger.Trace("NotebookExtractor.ReadNotebooksFromDB: extracted notebook uids:");				
@@ -113,6 +114,7 @@ namespace TalviNor
 							Utils.Logger.Trace("NotebookExtractor.ReadNotebooksFromDB: notebook: {0}; friendlyName: {1}; stack: {2}; bus: {3}", nb.ID, nb.FriendlyName, nb.FriendlyStackName, isBusinessNotebook);
 							result.Add(nb);
 						}
+						dataReader.Close();
 					}
 				}
 			}
@@ -352,9 +354,8 @@ namespace TalviNor
 			
 
 			// result is set as soon as a Databases directory exists, even if the file is missing
-			// there, so this check only throws when no Databases directory was found; otherwise
-			// the last tried path is returned without the file existing.
-			if (string.IsNullOrEmpty(result))
+			// there, so the file itself is checked too.
+			if (string.IsNullOrEmpty(result) || !File.Exists(result))
 			{
 				string message = String.Format("NotebookExtractor.GetDatabasesFileName: database file doesn't exist.");
 				Utils.Logger.Error(message);

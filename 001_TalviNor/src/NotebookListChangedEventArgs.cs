@@ -8,7 +8,7 @@ namespace TalviNor
 		/// <summary>
 		/// Set only through the constructor.
 		/// </summary>
-		private List<Notebook> NewNotebookList { get; set; }
+		public List<Notebook> NewNotebookList { get; private set; }
 
 		public NotebookListChangedEventArgs(List<Notebook> ntbks)
 		{

@@ -135,6 +135,8 @@ namespace NorleRel
                     {
                         Logger.Trace("BackupController.MakeBackup: {0}", ex.ToString());
                     }
+
+                    mysqlDumpProcess.Dispose();
                 }
             }
 
@@ -417,8 +419,22 @@ namespace NorleRel
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
 
-            this.WaitForMysqldumpStartDumping();
-            this.WaitForMysqldumpFinishDumping();
+            try
+            {
+                this.WaitForMysqldumpStartDumping();
+                this.WaitForMysqldumpFinishDumping();
+            }
+            catch (Exception)
+            {
+                // The caller never gets the process, so it is ended here.
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                }
+
+                process.Dispose();
+                throw;
+            }
 
             Logger.Trace("BackupController.RunMySQLDump end");
             return process;
@@ -598,10 +614,11 @@ namespace NorleRel
                     (uint)NorleRelConfigProvider.Instance.MySQLPort);
                 sshData.Client.AddForwardedPort(sshData.Port);
 
+                // Raised on the tunnel's own thread, where a throw would end the program; the dump
+                // that needed the tunnel fails and fails the backup instead.
                 sshData.Port.Exception += (sender, e) =>
                     {
                         Logger.Error("BackupController.BeginSSHWithPortForwarding: Port.Exception: {0}", e.Exception.ToString());
-                        throw e.Exception;
                     };
 
                 sshData.Port.Start();
@@ -609,6 +626,12 @@ namespace NorleRel
             catch (Exception ex)
             {
                 Logger.Error("BackupController.BeginSSHWithPortForwarding exception: {0}", ex.ToString());
+                // The caller never gets sshData, so the client is closed here.
+                if (sshData.Client != null)
+                {
+                    sshData.Client.Dispose();
+                }
+
                 throw ex;
             }
 

@@ -45,7 +45,7 @@ namespace Container
             InitializeComponent();
 
             // The tray menu is built here. The designer only wires the icon's double-click.
-            var menu = new ContextMenuStrip();
+            var menu = new ContextMenuStrip(this.components);
             this.showToolStripItem = menu.Items.Add(MainForm.ShowApplicationText);
             this.exitToolStripItem = menu.Items.Add(MainForm.ExitText);
             this.showToolStripItem.Click += new EventHandler(showToolStripItem_Click);
@@ -236,13 +236,13 @@ namespace Container
         }
 
         /// <summary>
-        /// Closing is cancelled unless Exit set allowClose, so the title-bar close only hides the
-        /// form. The close balloon has its own flag and is shown once, independently of the
+        /// Closing is cancelled unless Exit set allowClose or Windows is ending the session, so the
+        /// title-bar close only hides the form. The close balloon has its own flag and is shown once, independently of the
         /// minimise balloon.
         /// </summary>
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!this.allowClose)
+            if (!this.allowClose && e.CloseReason != CloseReason.WindowsShutDown)
             {
                 e.Cancel = true;
 
@@ -338,7 +338,8 @@ namespace Container
         /// </summary>
         private void InitializeComponent()
         {
-            this.notifyIcon = new System.Windows.Forms.NotifyIcon();
+            this.components = new System.ComponentModel.Container();
+            this.notifyIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.mainTabControl = new System.Windows.Forms.TabControl();
             this.statusTab = new System.Windows.Forms.TabPage();
             this.settingsTab = new System.Windows.Forms.TabPage();

@@ -77,7 +77,7 @@ namespace Container
                 string newestDirectoryName = await GetNextDirectoryName(Assembly.GetEntryAssembly().GetName().Version, versionCheckUrl);
                 if (!string.IsNullOrEmpty(newestDirectoryName))
                 {
-                    if (!localVersion.Contains(newestDirectoryName.Trim()))
+                    if (new Version(localVersion).CompareTo(new Version(newestDirectoryName.Trim())) < 0)
                     {
                         result.NewVersionAvailable = true;
                         result.NewVersionName = newestDirectoryName.Trim();
@@ -145,9 +145,8 @@ namespace Container
                 HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
                 string html = await Updater.Downloader.GetResponseFromServer(request);
 
-                // The greedy ".*" can span several links on one line, so the href regex below
-                // takes only the first href of each match.
-                Regex regex = new Regex("<a href=\".*\">(?<name>.*)</a>");
+                // Lazy, so each link of a line that holds several is a match of its own.
+                Regex regex = new Regex("<a href=\".*?\">(?<name>.*?)</a>");
                 MatchCollection matches = regex.Matches(html);
                 
                 if (matches.Count > 0)
@@ -210,9 +209,7 @@ namespace Container
             {
                 Logger.Trace("NewVersionChecker.GetInstallId generate new install id");
                 Guid guid = Guid.NewGuid();
-                // The id is only the first three hex characters of a new GUID, so different
-                // installs can share the same id.
-                string result = guid.ToString().Substring(0, 3);
+                string result = guid.ToString();
                 Logger.Trace("NewVersionChecker.GetInstallId new install id: {0}", result);
                 ConfigProvider.Instance.InstallId = result;
                 Logger.Trace("NewVersionChecker.GetInstallId saved to props");

@@ -2,8 +2,9 @@
 """Stand-in for the vendor's servers (www.vendor.example deploy area and the stat.example
 WordPress XML-RPC endpoint), one HTTPS server for both host names.
 
-GET  /deploy/app[/path]  -> the folder --deploy as HTML directory listings (one link a line,
-                            <a href="2.3.0/">2.3.0/</a>) and its files.
+GET  /deploy/app[/path]  -> the folder --deploy as HTML directory listings (all links on one
+                            line, as some servers list them: <a href="2.3.0/">2.3.0/</a> ...)
+                            and its files.
 POST /xmlrpc.php         -> wp.uploadFile stores the file under --data/uploads,
                             wp.newPost stores the post under --data/posts/<id>.json;
                             both return new ids.
@@ -87,9 +88,11 @@ class Handler(BaseHTTPRequestHandler):
         if os.path.isdir(local):
             lines = ["<html><head><title>Index of %s</title></head><body>" % html.escape(path),
                      "<h1>Index of %s</h1>" % html.escape(path)]
+            links = []
             for entry in sorted(os.listdir(local)):
                 name = entry + "/" if os.path.isdir(os.path.join(local, entry)) else entry
-                lines.append('<a href="%s">%s</a>' % (urllib.parse.quote(name), html.escape(name)))
+                links.append('<a href="%s">%s</a>' % (urllib.parse.quote(name), html.escape(name)))
+            lines.append(" ".join(links))
             lines.append("</body></html>")
             return self.send(200, ("\n".join(lines) + "\n").encode(), "text/html; charset=utf-8")
         if os.path.isfile(local):

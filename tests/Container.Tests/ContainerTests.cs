@@ -133,6 +133,8 @@ public class ContainerTests : IDisposable
     {
         ConfigProvider.Instance.BackupDestination = destination;
         DateTime started = DateTime.Now;
+        // The backup loop's events reach the window from another thread: only Invoke may touch it.
+        Control.CheckForIllegalCrossThreadCalls = true;
         var program = new RunningProgram();
         try
         {
@@ -163,6 +165,7 @@ public class ContainerTests : IDisposable
         finally
         {
             program.Exit();
+            Control.CheckForIllegalCrossThreadCalls = false;
         }
     }
 

@@ -37,6 +37,7 @@ public class HelpTests
         Directory.CreateDirectory(Path.Combine(Served(version), "lib"));
         File.WriteAllText(Path.Combine(Served(version), "App.exe"), "build " + version);
         File.WriteAllText(Path.Combine(Served(version), "lib", "Utils.dll"), "utils " + version);
+        File.WriteAllText(Path.Combine(Served(version), "Read me.txt"), "notes " + version);
     }
 
     static NewVersionChecker NewChecker()
@@ -60,7 +61,8 @@ public class HelpTests
     [Fact]
     public async Task CheckForUpdates_ReportsTheNextServedVersion()
     {
-        string newer = NewerVersion();
+        // Two parts, so that the installed version's text (2.9.3.0 for 3.0) may hold it.
+        string newer = new Version(Assembly.GetEntryAssembly().GetName().Version.Major + 1, 0).ToString();
         Publish(newer);
         try
         {
@@ -121,6 +123,7 @@ public class HelpTests
 
             Assert.Equal("build " + newer, File.ReadAllText(Path.Combine(root, newer, "App.exe")));
             Assert.Equal("utils " + newer, File.ReadAllText(Path.Combine(root, newer, "lib", "Utils.dll")));
+            Assert.Equal("notes " + newer, File.ReadAllText(Path.Combine(root, newer, "Read me.txt")));
             Assert.Contains("<AppFolderName>" + newer + "</AppFolderName>", File.ReadAllText(config));
             using (RegistryKey key = Registry.CurrentUser.OpenSubKey(UninstallKey))
             {

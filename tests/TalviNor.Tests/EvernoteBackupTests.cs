@@ -8,6 +8,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml;
 using System.Xml.Linq;
 using Container;
 using Container.SettingsControl;
@@ -76,6 +78,30 @@ public class EvernoteBackupTests : IDisposable
     }
 
     [Fact]
+    public async Task ANotebookUncheckedInThePanelIsSaved()
+    {
+        var view = new EvernoteBackupSettingsView();
+        var form = new Form();
+        form.Controls.Add(view);
+        form.Show();
+        new EvernoteBackupSettingsPresenter(model, view);
+        var list = view.Controls.OfType<CheckedListBox>().Single();
+        for (int i = 0; i < 100 && list.CheckedItems.Count < 3; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(50);
+        }
+
+        // The check box of the row that is already selected, as a second click or the space key.
+        list.SelectedIndex = 2;
+        list.SetItemChecked(2, false);
+        Application.DoEvents();
+        form.Close();
+
+        Assert.Equal(new[] { "Recipes", "Work Projects" }, (await model.GetSelectedNotebooks()).Select(n => n.FriendlyName));
+    }
+
+    [Fact]
     public async Task FullThenIncrementalThenFullBackup()
     {
         await controller.RunBackupAsync();
@@ -105,6 +131,11 @@ public class EvernoteBackupTests : IDisposable
         await controller.RunBackupAsync();
         Assert.Equal(new[] { "Pancakes", "Tomato soup", "Lemon cake" }, Titles(Latest("Home", "Recipes")));
         Assert.Equal(2, Directory.GetFiles(Path.Combine(destination, "Work Projects")).Length);
+
+        // An export cut short cannot be merged: the backup fails rather than lose both exports.
+        string full = Latest("Home", "Recipes");
+        File.WriteAllText(full + ".upd", File.ReadAllText(full).Substring(0, 200));
+        Assert.Throws<XmlException>(() => BackupController.MergeTwoEnexes(full, full + ".upd", full + ".merged"));
     }
 
     [Fact]

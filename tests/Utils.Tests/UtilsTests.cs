@@ -98,6 +98,21 @@ public class UtilsTests : IDisposable
     {
         Assert.Equal(new[] { "https://a.example/x", "www.b.example" },
             Utils.Utils.GetUrls("see https://a.example/x and\twww.b.example or ftp://c"));
+        // Every link is wrapped, its text encoded.
+        Assert.Equal("see <a href=\"http://a.example/?q=1&amp;r=2\">http://a.example/?q=1&amp;r=2</a> and <a href=\"https://b.example/x\">https://b.example/x</a>",
+            new Utils.Utils().WrapHtml("see http://a.example/?q=1&r=2 and https://b.example/x"));
+
+        // Only file names count, not the folder's: "notes" names the folder too.
+        string notes = Path.Combine(folder, "notes");
+        Directory.CreateDirectory(notes);
+        foreach (string name in new[] { "notes.txt", "old notes.txt", "todo.txt" })
+        {
+            File.WriteAllText(Path.Combine(notes, name), name);
+        }
+        Utils.Utils.DeleteFilesByNameWithoutExtension2(notes, "notes.dat");
+        Assert.Equal(new[] { "old notes.txt", "todo.txt" }, Directory.GetFiles(notes).Select(Path.GetFileName).OrderBy(n => n));
+        Utils.Utils.DeleteFilesByNameWithoutExtension(notes, "notes");
+        Assert.Equal(new[] { "todo.txt" }, Directory.GetFiles(notes).Select(Path.GetFileName));
 
         string source = Path.Combine(folder, "docs");
         Directory.CreateDirectory(Path.Combine(source, "sub"));

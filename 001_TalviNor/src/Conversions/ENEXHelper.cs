@@ -25,8 +25,7 @@ namespace TalviNor.Conversions
 
             Utils.Logger.Trace("ENEXHelper.ConvertWholeENEXtoWholeHTML: whole html size: {0}", wholeHtml.Length);
 
-            string ext = Path.GetExtension(enexFileName);
-            htmlFileName = enexFileName.Replace(ext, ".html");
+            htmlFileName = Path.ChangeExtension(enexFileName, ".html");
 
             File.WriteAllText(htmlFileName, wholeHtml);
 
@@ -328,7 +327,7 @@ namespace TalviNor.Conversions
                     }
                     else
                     {
-                        htmlRootElement.Add(node.ToString());
+                        htmlRootElement.Add(node);
                     }
                 }
 

@@ -144,6 +144,7 @@ namespace NorleRel.WordpressBackupSettings
             var configView = new WPSettingsConfiguratorView();
             var presenter = new WPSettingsPresenter(model, configView);
             configView.ShowDialog();
+            configView.Dispose();
 
             // Show what is stored now (saved edits, or the unchanged values after Cancel).
             new WPSettingsPresenter(model, this);

@@ -68,9 +68,8 @@ namespace Container.SettingsControl
 
         void view_ShowBackupDirectory()
         {
-            // Opens the destination in Windows Explorer; the path is passed unquoted as the
-            // argument.
-            System.Diagnostics.Process.Start(ExplorerExe, model.BackupDestination);
+            // Opens the destination in Windows Explorer; the path is quoted so it stays one argument.
+            System.Diagnostics.Process.Start(ExplorerExe, "\"" + model.BackupDestination + "\"");
         }
 
         #endregion

@@ -50,7 +50,7 @@ namespace Container.StatusControl
 
         /// <summary>
         /// Refreshes every field, then waits ten minutes (600000 ms). Only a TaskCanceledException
-        /// ends the loop; any other exception escapes and stops it.
+        /// ends the loop; any other exception is logged and the refresh is tried again after the wait.
         /// </summary>
         async Task RefreshViewRepeatedly()
         {
@@ -64,6 +64,11 @@ namespace Container.StatusControl
                 catch (TaskCanceledException)
                 {
                     break;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error("StatusPresenter.RefreshViewRepeatedly: {0}", ex.ToString());
+                    await Task.Delay(600000);
                 }
             }
         }

@@ -292,11 +292,14 @@ namespace Container.StatusControl
         #region Interface Methods
 
         /// <summary>
-        /// Unlike the text setters this does not use Invoke, so it must be called on the UI thread.
+        /// Like the text setters this uses Invoke, since model events call it from other threads.
         /// </summary>
         public void SetButtonEnabled(bool enabled)
         {            
-            runNowButton.Enabled = enabled;
+            this.Invoke(new Action(() =>
+            {
+                runNowButton.Enabled = enabled;
+            }));
         }
 
         #endregion

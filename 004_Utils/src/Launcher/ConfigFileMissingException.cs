@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Launcher
 {
@@ -9,8 +10,13 @@ namespace Launcher
     public class ConfigFileMissingException : ApplicationException
     {
         /// <summary>
-        /// The only constructor, so every throw must supply the underlying cause.
+        /// The only constructor for a throw, so every throw must supply the underlying cause.
         /// </summary>
         public ConfigFileMissingException(string message, Exception innerException) : base(message, innerException) { }
+
+        /// <summary>
+        /// Restores the exception on the other side of a serialization boundary.
+        /// </summary>
+        protected ConfigFileMissingException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }
 }

@@ -8,7 +8,7 @@ namespace Utils
       public bool Equals(string x, string y)
       {
          // Both sides are lowercased with the current culture's casing rules.
-         if( x.ToLower() == y.ToLower() ) { return true; }
+         if( x?.ToLower() == y?.ToLower() ) { return true; }
          else return false;
       }
 

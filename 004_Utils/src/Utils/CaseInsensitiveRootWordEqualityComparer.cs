@@ -17,7 +17,7 @@ namespace Utils
       /// <returns></returns>
       public bool Equals(string x, string y)
       {
-         if( x.ToLower() == y.ToLower() ) { return true; }
+         if( x?.ToLower() == y?.ToLower() ) { return true; }
          return false;
       }
 

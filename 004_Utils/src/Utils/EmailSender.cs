@@ -47,7 +47,7 @@ namespace Utils
 
          // With EnableSsl on port 25, the connection is upgraded via STARTTLS. The login name is
          // the bare sender address, not the display name.
-         var smtp = new SmtpClient
+         using (var smtp = new SmtpClient
          {
             Host = "mail.tornevex.example",
             Port = 25,
@@ -55,8 +55,7 @@ namespace Utils
             DeliveryMethod = SmtpDeliveryMethod.Network,
             UseDefaultCredentials = false,
             Credentials = new NetworkCredential(fromAddress.Address, emailFromPassword)
-         };
-
+         })
          using (var message = new MailMessage(fromAddress, toAddress)
          {
             Subject = subject,

@@ -27,16 +27,16 @@ namespace Utils
 
             // 空白で一度分割し、URL判定する
             string[] words = source.Split(' ');
-            foreach (string word in words)
+            for (int i = 0; i < words.Length; i++)
             {
                 // URLリンクであるか簡易判定する
-                if (IsUrl(word))
+                if (IsUrl(words[i]))
                 {
                     // URLリンクであれば<a>タグでHTML化する
-                    string repstr = string.Format(@"<a href=""{0}"">{0}</a>", word);
-                    result = source.Replace(word, repstr);
+                    words[i] = string.Format(@"<a href=""{0}"">{0}</a>", HttpUtility.HtmlEncode(words[i]));
                 }
             }
+            result = string.Join(" ", words);
             return result;
         }
 
@@ -191,10 +191,10 @@ namespace Utils
             string[] parts = Regex.Split(input, pattern, RegexOptions.IgnoreCase);
             for (int p = 0; p < parts.Length; p++)
             {
-                if (p % 2 == 0)
+                if (p > 0)
                 {
                     Match match = Regex.Match(parts[p], @"^(?<url>[a-zA-Z0-9/?=&.]+)", RegexOptions.Singleline);
-                    if (match.Success) result.Add(string.Format("http://{0}", match.Groups["url"].Value));
+                    if (match.Success) result.Add(string.Format("{0}{1}", pattern, match.Groups["url"].Value));
                 }
             }
             return result;
@@ -249,7 +249,7 @@ namespace Utils
             var datFiles = Directory.GetFiles(directory);
             foreach (var datFile in datFiles)
             {
-                if (datFile.Contains(nameWithouExtension))
+                if (Path.GetFileName(datFile).Contains(nameWithouExtension))
                 {
                     File.Delete(datFile);
                 }
@@ -267,7 +267,7 @@ namespace Utils
             string nameWithouExtension = Path.GetFileNameWithoutExtension(fileWithExtension);
             foreach (var datFile in datFiles)
             {
-                if (datFile.Contains(nameWithouExtension))
+                if (Path.GetFileName(datFile).StartsWith(nameWithouExtension))
                 {
                     File.Delete(datFile);
                 }
@@ -275,7 +275,7 @@ namespace Utils
         }
 
         /// <summary>
-        /// Deletes all files from the directory of fileWithExtension whose path contains its name without extension
+        /// Deletes all files from the directory of fileWithExtension whose name contains its name without extension
         /// </summary>
         /// <param name="fileWithExtension"></param>
         public static void DeleteFilesByNameWithoutExtension3(string fileWithExtension)
@@ -284,7 +284,7 @@ namespace Utils
             string nameWithouExtension = Path.GetFileNameWithoutExtension(fileWithExtension);
             foreach (var datFile in datFiles)
             {
-                if (datFile.Contains(nameWithouExtension))
+                if (Path.GetFileName(datFile).Contains(nameWithouExtension))
                 {
                     File.Delete(datFile);
                 }

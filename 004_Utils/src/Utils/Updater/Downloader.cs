@@ -156,7 +156,7 @@ namespace Utils.Updater
                 string shortFileName = Path.GetFileName(new Uri(fileUrl).LocalPath);
                 Logger.Trace("Downloader.DownloadFile: shortFileName: {0}", shortFileName);
 
-                var tempUrl = fileUrl.Remove(fileUrl.LastIndexOf(shortFileName));
+                var tempUrl = fileUrl.Remove(fileUrl.LastIndexOf('/') + 1);
                 Uri uri = new Uri(tempUrl); // http://127.0.0.1:8888/checkin/1.4.1/lib/
 
                 Uri baseUri = new Uri(baseDeployUrl); // http://127.0.0.1:8888/checkin/ 
@@ -204,7 +204,7 @@ namespace Utils.Updater
                 string html = await GetResponseFromServer(fileListRequest);
                 Logger.Trace("Downloader.GetRemoteFileList: html from server: {0}", html);
 
-                Regex hrefRegex = new Regex("<a href=\".*\">(?<name>.*)</a>");
+                Regex hrefRegex = new Regex("<a href=\".*?\">(?<name>.*?)</a>");
                 MatchCollection hrefMatches = hrefRegex.Matches(html);
 
                 if (hrefMatches.Count > 0)

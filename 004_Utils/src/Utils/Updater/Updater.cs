@@ -96,31 +96,39 @@ namespace Utils.Updater
                 }
             }
 
-            Logger.Trace("Updater.UpdateVersionInRegistry: registryPath is {0}", registryPath);
-            var displayVersionKeyName = "DisplayVersion";
-            var displayNameKeyName = "DisplayName";
+            // The key is closed however the steps below end.
+            using (myKey)
+            {
+                Logger.Trace("Updater.UpdateVersionInRegistry: registryPath is {0}", registryPath);
+                var displayVersionKeyName = "DisplayVersion";
+                var displayNameKeyName = "DisplayName";
 
-            // DisplayName must contain the word "version", or IndexOf returns -1 and the Remove
-            // cut lands in the wrong place.
-            var displayVersion = (string)myKey.GetValue(displayVersionKeyName);
-            var displayName = (string)myKey.GetValue(displayNameKeyName);
+                var displayVersion = (string)myKey.GetValue(displayVersionKeyName);
+                var displayName = (string)myKey.GetValue(displayNameKeyName);
 
-            Logger.Trace("Updater.UpdateVersionInRegistry: current displayVersion: {0}", displayVersion);
-            Logger.Trace("Updater.UpdateVersionInRegistry: current displayName: {0}", displayName);
+                Logger.Trace("Updater.UpdateVersionInRegistry: current displayVersion: {0}", displayVersion);
+                Logger.Trace("Updater.UpdateVersionInRegistry: current displayName: {0}", displayName);
 
-            var keyWord = "version";
-            // Keeps everything through "version" plus one following character and appends the new
-            // version. Example: "App version 1.2" with "1.3" gives "App version 1.3".
-            var newDispalyName = displayName.Remove(displayName.IndexOf(keyWord) + keyWord.Length + 1);
-            newDispalyName += newVersionName;
+                var keyWord = "version";
+                // Keeps everything through "version" plus one following character and appends the new
+                // version. Example: "App version 1.2" with "1.3" gives "App version 1.3".
+                // A missing name, or one without the word, is left as it is.
+                var newDispalyName = displayName;
+                if (displayName != null && displayName.IndexOf(keyWord) >= 0)
+                {
+                    newDispalyName = displayName.Remove(displayName.IndexOf(keyWord) + keyWord.Length + 1);
+                    newDispalyName += newVersionName;
+                }
 
-            Logger.Trace("Updater.UpdateVersionInRegistry: new displayVersion: {0}", newVersionName);
-            Logger.Trace("Updater.UpdateVersionInRegistry: new displayName: {0}", newDispalyName);
+                Logger.Trace("Updater.UpdateVersionInRegistry: new displayVersion: {0}", newVersionName);
+                Logger.Trace("Updater.UpdateVersionInRegistry: new displayName: {0}", newDispalyName);
 
-            myKey.SetValue(displayVersionKeyName, newVersionName);
-            myKey.SetValue(displayNameKeyName, newDispalyName);
-
-            myKey.Close();
+                myKey.SetValue(displayVersionKeyName, newVersionName);
+                if (newDispalyName != null)
+                {
+                    myKey.SetValue(displayNameKeyName, newDispalyName);
+                }
+            }
 
             Logger.Trace("Updater.UpdateVersionInRegistry end");
         }
