@@ -237,8 +237,8 @@ namespace Container
 
         /// <summary>
         /// Closing is cancelled unless Exit set allowClose or Windows is ending the session, so the
-        /// title-bar close only hides the form. The close balloon has its own flag and is shown once, independently of the
-        /// minimise balloon.
+        /// title-bar close only hides the form. The close balloon has its own flag and is shown
+        /// once, independently of the minimise balloon.
         /// </summary>
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
