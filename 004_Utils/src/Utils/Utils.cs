@@ -23,8 +23,6 @@ namespace Utils
         /// <returns></returns>
         public string WrapHtml(string source)
         {
-            string result = source;
-
             // 空白で一度分割し、URL判定する
             string[] words = source.Split(' ');
             for (int i = 0; i < words.Length; i++)
@@ -36,8 +34,7 @@ namespace Utils
                     words[i] = string.Format(@"<a href=""{0}"">{0}</a>", HttpUtility.HtmlEncode(words[i]));
                 }
             }
-            result = string.Join(" ", words);
-            return result;
+            return string.Join(" ", words);
         }
 
         /// <summary>

@@ -114,9 +114,10 @@ namespace Utils.Updater
                 // version. Example: "App version 1.2" with "1.3" gives "App version 1.3".
                 // A missing name, or one without the word, is left as it is.
                 var newDispalyName = displayName;
-                if (displayName != null && displayName.IndexOf(keyWord) >= 0)
+                var keyWordIndex = displayName == null ? -1 : displayName.IndexOf(keyWord);
+                if (keyWordIndex >= 0)
                 {
-                    newDispalyName = displayName.Remove(displayName.IndexOf(keyWord) + keyWord.Length + 1);
+                    newDispalyName = displayName.Remove(keyWordIndex + keyWord.Length + 1);
                     newDispalyName += newVersionName;
                 }
 
