@@ -84,7 +84,7 @@ public class UtilsTests : IDisposable
             Assert.Equal("2.3.0", config.AppFolderName);
 
             config.AppFolderName = "2.4.0";
-            config.Udpate();
+            config.Update();
             Assert.Equal("2.4.0", LauncherConfigLoader.LoadConfig().AppFolderName);
         }
         finally

@@ -18,7 +18,7 @@ namespace Utils.Launcher
         /// <summary>
         /// Saves the config back to the file it was loaded from.
         /// </summary>
-        public void Udpate()
+        public void Update()
         {
             using (var stream = File.Create(FileName))
             {

@@ -113,7 +113,6 @@ namespace Utils.Updater
             remoteFilesList.ForEach(fileName =>
             {
                 // Create full URLs
-                Uri baseUri = new Uri(deployUrl);
                 Uri myUri = new Uri(new Uri(sourceDeployUrl), fileName);
                 string url = myUri.AbsoluteUri;
                 Logger.Trace("Downloader.DownloadDirectory: url: {0}", url);

@@ -61,7 +61,7 @@ namespace Utils.Updater
 
             Logger.Trace("Updater.Update: updating config...");
             config.AppFolderName = newVersionName;
-            config.Udpate();
+            config.Update();
 
             Logger.Trace("Updater.Update: updated");
             UpdateVersionInRegistry(appId, newVersionName);
@@ -74,12 +74,12 @@ namespace Utils.Updater
 
             // The uninstall key name is the app id followed by "_is1".
             var keyName = string.Format("{0}_is1", cleanAppGuid);
-            var systemRegistryPath0 = string.Format("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\{0}", keyName);
+            var wow6432NodeRegistryPath = string.Format("SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\{0}", keyName);
             var systemRegistryPath = string.Format("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\{0}", keyName);
 
             // The Wow6432Node path is tried first; the plain path is the fallback, and both are
             // opened under HKEY_CURRENT_USER.
-            var registryPath = systemRegistryPath0;
+            var registryPath = wow6432NodeRegistryPath;
             var myKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryPath, true);
 
             if (myKey == null)
@@ -90,7 +90,7 @@ namespace Utils.Updater
                 if (myKey == null)
                 {
                     var message = string.Format("Updater.UpdateVersionInRegistry: can't find in registry: {0}{1}{2}{3}",
-                        Environment.NewLine, systemRegistryPath0, Environment.NewLine, systemRegistryPath);
+                        Environment.NewLine, wow6432NodeRegistryPath, Environment.NewLine, systemRegistryPath);
                     Logger.Error(message);
                     throw new InvalidOperationException(message);
                 }
@@ -113,21 +113,21 @@ namespace Utils.Updater
                 // Keeps everything through "version" plus one following character and appends the new
                 // version. Example: "App version 1.2" with "1.3" gives "App version 1.3".
                 // A missing name, or one without the word, is left as it is.
-                var newDispalyName = displayName;
+                var newDisplayName = displayName;
                 var keyWordIndex = displayName == null ? -1 : displayName.IndexOf(keyWord);
                 if (keyWordIndex >= 0)
                 {
-                    newDispalyName = displayName.Remove(keyWordIndex + keyWord.Length + 1);
-                    newDispalyName += newVersionName;
+                    newDisplayName = displayName.Remove(keyWordIndex + keyWord.Length + 1);
+                    newDisplayName += newVersionName;
                 }
 
                 Logger.Trace("Updater.UpdateVersionInRegistry: new displayVersion: {0}", newVersionName);
-                Logger.Trace("Updater.UpdateVersionInRegistry: new displayName: {0}", newDispalyName);
+                Logger.Trace("Updater.UpdateVersionInRegistry: new displayName: {0}", newDisplayName);
 
                 myKey.SetValue(displayVersionKeyName, newVersionName);
-                if (newDispalyName != null)
+                if (newDisplayName != null)
                 {
-                    myKey.SetValue(displayNameKeyName, newDispalyName);
+                    myKey.SetValue(displayNameKeyName, newDisplayName);
                 }
             }
 
