@@ -24,7 +24,7 @@ namespace Container
 
             // The zip sits beside the log directory, not inside it, so it is not included in its
             // own archive.
-            var destinationZipDirectory
+            var destinationZipFileName
                 = logDirectoryPath
                     + ".zip";
 
@@ -32,7 +32,7 @@ namespace Container
             {
                 // ZipFile.CreateFromDirectory throws if the destination exists, so a zip left by
                 // an earlier failed run is removed first.
-                File.Delete(destinationZipDirectory);
+                File.Delete(destinationZipFileName);
                 var logDirectorySize =
                     await Utils.SizeUtils
                         .GetDirectorySizeAsync(logDirectoryPath);
@@ -49,12 +49,12 @@ namespace Container
                                 {
                                     ZipFile.CreateFromDirectory(
                                         logDirectoryPath,
-                                        destinationZipDirectory);
+                                        destinationZipFileName);
                                 }
                             });
 
                     var zippedDirectorySize
-                        = new FileInfo(destinationZipDirectory).Length;
+                        = new FileInfo(destinationZipFileName).Length;
 
                     if (zippedDirectorySize < uploadLimitBytes)
                     {
@@ -94,7 +94,7 @@ namespace Container
                                         {
                                             var fileBytes
                                                 = File.ReadAllBytes(
-                                                    destinationZipDirectory);
+                                                    destinationZipFileName);
 
                                             var data
                                                 = new JoeBlogs.Data
@@ -118,7 +118,7 @@ namespace Container
 
                     // Reached only when nothing threw. A failure leaves the zip for the next
                     // call's delete to remove.
-                    File.Delete(destinationZipDirectory);
+                    File.Delete(destinationZipFileName);
                 }
                 else
                 {

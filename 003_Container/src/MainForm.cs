@@ -210,7 +210,7 @@ namespace Container
         /// <summary>
         /// Minimising hides the form to the tray instead of leaving a taskbar button.
         /// </summary>
-        private void Form1_Resize(object sender, EventArgs e)
+        private void MainForm_Resize(object sender, EventArgs e)
         {
             // check if the form is minimized
             if (FormWindowState.Minimized == this.WindowState)
@@ -414,7 +414,7 @@ namespace Container
             this.Name = "MainForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
-            this.Resize += new System.EventHandler(this.Form1_Resize);
+            this.Resize += new System.EventHandler(this.MainForm_Resize);
             this.mainTabControl.ResumeLayout(false);
             this.ResumeLayout(false);
 

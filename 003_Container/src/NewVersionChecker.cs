@@ -167,7 +167,7 @@ namespace Container
                                     // Removes every slash, not just the trailing one, so "1.2/"
                                     // becomes "1.2".
                                     fileName = fileName.Replace("/", string.Empty);
-                                    var ver = new Version();
+                                    Version ver;
                                     if (Version.TryParse(fileName, out ver))
                                     {
                                         result.Add(fileName);

@@ -110,9 +110,8 @@ namespace Container.SettingsControl
 
         private void RaiseEvent(Action handler)
         {
-            var handl = handler;
             // With no subscribers, raising the event does nothing.
-            if (handl != null) handl();
+            if (handler != null) handler();
         }
 
         private void viewButton_Click(object sender, EventArgs e)

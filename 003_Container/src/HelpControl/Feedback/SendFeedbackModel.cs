@@ -9,20 +9,20 @@ namespace Container.HelpControl.Feedback
     /// </summary>
     public class SendFeedbackModel
     {
-        readonly string AppName = null;
+        readonly string appName = null;
         readonly Icon headerIcon = null;
         readonly SystemInfo systemInfo = null;
 
         public SendFeedbackModel(string appName, Icon headerIcon, SystemInfo sysInfo)
         {
-            AppName = appName;
+            this.appName = appName;
             this.headerIcon = headerIcon;
             this.systemInfo = sysInfo;
         }
 
         public string GetAppName()
         {
-            return AppName;
+            return appName;
         }
 
         public Icon GetIcon()
@@ -34,7 +34,7 @@ namespace Container.HelpControl.Feedback
         {
             // The integer result from the sender is passed through unchanged; the presenter awaits
             // it but never reads it.
-            return await new MessageSender().SendFeedback(AppName, details, ConfigProvider.Instance.InstallId);
+            return await new MessageSender().SendFeedback(appName, details, ConfigProvider.Instance.InstallId);
         }
 
         public string GetOnlineSendLink()
