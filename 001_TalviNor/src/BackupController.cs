@@ -111,7 +111,7 @@ namespace TalviNor
                         Directory.CreateDirectory(notebookBackupDestination);
                     }
 
-                    var enexFileName = await this.BackupNotebookToEnex(
+                    await this.BackupNotebookToEnex(
                         notebookBackupDestination,
                         pathToEnscript,
                         pathToEmbeddedEnscript,
@@ -226,21 +226,21 @@ namespace TalviNor
         /// If neither export produced a file, no output file is written. The temporary files are
         /// removed unless merging them failed; then they stay and the backup fails.
         /// </summary>
-        private async Task MergeEnexesAsync(string enexFileNameNew, string udpatedFileNameNew, string enexFileName)
+        private async Task MergeEnexesAsync(string enexFileNameNew, string enexFileNameUpd, string enexFileName)
         {
             await Task.Run(() =>
             {
-                if (File.Exists(enexFileNameNew) && File.Exists(udpatedFileNameNew))
+                if (File.Exists(enexFileNameNew) && File.Exists(enexFileNameUpd))
                 {
-                    BackupController.MergeTwoEnexes(enexFileNameNew, udpatedFileNameNew, enexFileName);
+                    BackupController.MergeTwoEnexes(enexFileNameNew, enexFileNameUpd, enexFileName);
                 }
-                else if (File.Exists(enexFileNameNew) && !File.Exists(udpatedFileNameNew))
+                else if (File.Exists(enexFileNameNew) && !File.Exists(enexFileNameUpd))
                 {
                     File.Copy(enexFileNameNew, enexFileName, true);
                 }
-                else if (!File.Exists(enexFileNameNew) && File.Exists(udpatedFileNameNew))
+                else if (!File.Exists(enexFileNameNew) && File.Exists(enexFileNameUpd))
                 {
-                    File.Copy(udpatedFileNameNew, enexFileName, true);
+                    File.Copy(enexFileNameUpd, enexFileName, true);
                 }
 
                 if (File.Exists(enexFileNameNew))
@@ -248,9 +248,9 @@ namespace TalviNor
                     File.Delete(enexFileNameNew);
                 }
 
-                if (File.Exists(udpatedFileNameNew))
+                if (File.Exists(enexFileNameUpd))
                 {
-                    File.Delete(udpatedFileNameNew);
+                    File.Delete(enexFileNameUpd);
                 }
             });
         }

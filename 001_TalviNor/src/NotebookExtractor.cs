@@ -377,12 +377,12 @@ namespace TalviNor
 				{
 					if (registryKey != null)
 					{
-						var key = registryKey.GetValue("EvernotePath");
-						if (key != null)
+						var value = registryKey.GetValue("EvernotePath");
+						if (value != null)
 						{
 							// The cast throws if the value is not a string; the catch below turns
 							// that into a false return.
-							dbpath = (String)key;
+							dbpath = (String)value;
 							result = true;
 						}
 					}
@@ -407,10 +407,10 @@ namespace TalviNor
 				{
 					if (registryKey != null)
 					{
-						var key = registryKey.GetValue("LastLogin");
-						if (key != null)
+						var value = registryKey.GetValue("LastLogin");
+						if (value != null)
 						{
-							lastLogin = (String)key;
+							lastLogin = (String)value;
 							result = true;
 						}
 					}

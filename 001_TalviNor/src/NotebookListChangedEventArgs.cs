@@ -10,9 +10,9 @@ namespace TalviNor
 		/// </summary>
 		public List<Notebook> NewNotebookList { get; private set; }
 
-		public NotebookListChangedEventArgs(List<Notebook> ntbks)
+		public NotebookListChangedEventArgs(List<Notebook> newNotebookList)
 		{
-			NewNotebookList = ntbks;
+			NewNotebookList = newNotebookList;
 		}
 	}
 }

@@ -116,11 +116,11 @@ namespace TalviNor.Conversions
 
             if (safelyParsedXelement != null)
             {
-                note.Title = GetXmlPropery(safelyParsedXelement, "title");
-                note.EnmlContent = GetXmlPropery(safelyParsedXelement, "content");
+                note.Title = GetXmlProperty(safelyParsedXelement, "title");
+                note.EnmlContent = GetXmlProperty(safelyParsedXelement, "content");
 
-                note.Created = ConvertStringToDateTime(GetXmlPropery(safelyParsedXelement, "created"));
-                note.Updated = ConvertStringToDateTime(GetXmlPropery(safelyParsedXelement, "updated"));
+                note.Created = ConvertStringToDateTime(GetXmlProperty(safelyParsedXelement, "created"));
+                note.Updated = ConvertStringToDateTime(GetXmlProperty(safelyParsedXelement, "updated"));
 
                 note.Tags = GetTags(safelyParsedXelement);
 
@@ -219,7 +219,7 @@ namespace TalviNor.Conversions
             return tags;
         }
 
-        private static string GetXmlPropery(XElement safelyParsedXelement, string propName)
+        private static string GetXmlProperty(XElement safelyParsedXelement, string propName)
         {
             string result = string.Empty;
 
@@ -235,12 +235,12 @@ namespace TalviNor.Conversions
                 }
                 else
                 {
-                    Utils.Logger.Warn("ENEXHelper.GetXmlPropery: xelement is null");
+                    Utils.Logger.Warn("ENEXHelper.GetXmlProperty: xelement is null");
                 }
             }
             else
             {
-                Utils.Logger.Warn("ENEXHelper.GetXmlPropery: props count of {0} is {1}", propName, props.Count());
+                Utils.Logger.Warn("ENEXHelper.GetXmlProperty: props count of {0} is {1}", propName, props.Count());
             }
 
             return result;
@@ -319,16 +319,7 @@ namespace TalviNor.Conversions
 
                 foreach (var node in enmlParent.Nodes())
                 {
-                    if (node is XElement)
-                    {
-                        var element = node as XElement;
-
-                        htmlRootElement.Add(element);
-                    }
-                    else
-                    {
-                        htmlRootElement.Add(node);
-                    }
+                    htmlRootElement.Add(node);
                 }
 
                 htmlParent = new XElement(htmlRootElement);
@@ -367,9 +358,9 @@ namespace TalviNor.Conversions
             }
         }
 
-        private static string FormatHTML(string XML)
+        private static string FormatHTML(string xml)
         {
-            string result = XML;
+            string result = xml;
 
             try
             {
@@ -381,7 +372,7 @@ namespace TalviNor.Conversions
 
                         try
                         {
-                            prettyDoc.LoadXml(XML);
+                            prettyDoc.LoadXml(xml);
 
                             writer.Formatting = System.Xml.Formatting.Indented;
 
@@ -402,9 +393,9 @@ namespace TalviNor.Conversions
 
                             result = formattedXML;
                         }
-                        catch (XmlException XmlEx)
+                        catch (XmlException xmlEx)
                         {
-                            Utils.Logger.Warn("ENEXHelper.FormatHTML: can't format: {0}", XmlEx.ToString());
+                            Utils.Logger.Warn("ENEXHelper.FormatHTML: can't format: {0}", xmlEx.ToString());
                         }
 
                         writer.Close();

@@ -99,8 +99,7 @@ namespace TalviNor.EvernoteBackupSettings
 
 			if (config.CurrentNotebooks_IsSet())
 			{
-				List<Int64> savedCurrentNotebooks = new List<Int64>();
-				savedCurrentNotebooks = config.CurrentNotebooks;
+				List<Int64> savedCurrentNotebooks = config.CurrentNotebooks;
 
 				foreach (Notebook ntb in realCurrentNotebooks)
 				{
