@@ -34,12 +34,12 @@ namespace NorleRel.WordpressBackupSettings
         private Label mysqlDatabaseLabel;
         private Label mysqlPortLabel;
         private Label mysqlPasswordLabel;
-        private Label mysqlUserLbel;
+        private Label mysqlUserLabel;
         private Label mysqlHostLabel;
         private WaterMarkTextBox sshPasswordTextBox;
         private WaterMarkTextBox sshUserTextBox;
         private WaterMarkTextBox sshPortTextBox;
-        private WaterMarkTextBox sshHostTxtBox;
+        private WaterMarkTextBox sshHostTextBox;
         private WaterMarkTextBox mysqlPasswordTextBox;
         private WaterMarkTextBox mysqlUserTextBox;
         private WaterMarkTextBox mysqlDatabaseTextBox;
@@ -143,15 +143,15 @@ namespace NorleRel.WordpressBackupSettings
 
         public string GetSSHHostName()
         {
-            return sshHostTxtBox.Text;
+            return sshHostTextBox.Text;
         }
 
         public void SetSSHHostName(string host, bool isHint)
         {
             if (isHint)
-                sshHostTxtBox.WaterMarkText = host;
+                sshHostTextBox.WaterMarkText = host;
             else
-                sshHostTxtBox.Text = host;
+                sshHostTextBox.Text = host;
         }
 
         public string GetSSHPassword()
@@ -261,7 +261,7 @@ namespace NorleRel.WordpressBackupSettings
         {
             // These lines overwrite all four shell fields, even with empty text. The port is
             // copied as text without being checked. Protocol and site folder are not copied.
-            sshHostTxtBox.Text = ftpHostTextBox.Text;
+            sshHostTextBox.Text = ftpHostTextBox.Text;
             sshPortTextBox.Text = ftpPortTextBox.Text;
             sshUserTextBox.Text = ftpUserTextBox.Text;
             sshPasswordTextBox.Text = ftpPasswordTextBox.Text;
@@ -314,7 +314,7 @@ namespace NorleRel.WordpressBackupSettings
             this.sshPasswordTextBox = new NorleRel.WaterMarkTextBox();
             this.sshUserTextBox = new NorleRel.WaterMarkTextBox();
             this.sshPortTextBox = new NorleRel.WaterMarkTextBox();
-            this.sshHostTxtBox = new NorleRel.WaterMarkTextBox();
+            this.sshHostTextBox = new NorleRel.WaterMarkTextBox();
             this.sshPortLabel = new System.Windows.Forms.Label();
             this.sshPasswordLabel = new System.Windows.Forms.Label();
             this.sshUserLabel = new System.Windows.Forms.Label();
@@ -328,7 +328,7 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlDatabaseLabel = new System.Windows.Forms.Label();
             this.mysqlPortLabel = new System.Windows.Forms.Label();
             this.mysqlPasswordLabel = new System.Windows.Forms.Label();
-            this.mysqlUserLbel = new System.Windows.Forms.Label();
+            this.mysqlUserLabel = new System.Windows.Forms.Label();
             this.mysqlHostLabel = new System.Windows.Forms.Label();
             this.ftpGroupBox.SuspendLayout();
             this.sshGroupBox.SuspendLayout();
@@ -499,7 +499,7 @@ namespace NorleRel.WordpressBackupSettings
             this.sshGroupBox.Controls.Add(this.sshPasswordTextBox);
             this.sshGroupBox.Controls.Add(this.sshUserTextBox);
             this.sshGroupBox.Controls.Add(this.sshPortTextBox);
-            this.sshGroupBox.Controls.Add(this.sshHostTxtBox);
+            this.sshGroupBox.Controls.Add(this.sshHostTextBox);
             this.sshGroupBox.Controls.Add(this.sshPortLabel);
             this.sshGroupBox.Controls.Add(this.sshPasswordLabel);
             this.sshGroupBox.Controls.Add(this.sshUserLabel);
@@ -549,14 +549,14 @@ namespace NorleRel.WordpressBackupSettings
             this.sshPortTextBox.WaterMarkColor = System.Drawing.Color.Gray;
             this.sshPortTextBox.WaterMarkText = "Water Mark";
             // 
-            // sshHostTxtBox
+            // sshHostTextBox
             // 
-            this.sshHostTxtBox.Location = new System.Drawing.Point(77, 23);
-            this.sshHostTxtBox.Name = "sshHostTxtBox";
-            this.sshHostTxtBox.Size = new System.Drawing.Size(186, 20);
-            this.sshHostTxtBox.TabIndex = 12;
-            this.sshHostTxtBox.WaterMarkColor = System.Drawing.Color.Gray;
-            this.sshHostTxtBox.WaterMarkText = "Water Mark";
+            this.sshHostTextBox.Location = new System.Drawing.Point(77, 23);
+            this.sshHostTextBox.Name = "sshHostTextBox";
+            this.sshHostTextBox.Size = new System.Drawing.Size(186, 20);
+            this.sshHostTextBox.TabIndex = 12;
+            this.sshHostTextBox.WaterMarkColor = System.Drawing.Color.Gray;
+            this.sshHostTextBox.WaterMarkText = "Water Mark";
             // 
             // sshPortLabel
             // 
@@ -608,7 +608,7 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlGroupBox.Controls.Add(this.mysqlDatabaseLabel);
             this.mysqlGroupBox.Controls.Add(this.mysqlPortLabel);
             this.mysqlGroupBox.Controls.Add(this.mysqlPasswordLabel);
-            this.mysqlGroupBox.Controls.Add(this.mysqlUserLbel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlUserLabel);
             this.mysqlGroupBox.Controls.Add(this.mysqlHostLabel);
             this.mysqlGroupBox.Location = new System.Drawing.Point(568, 12);
             this.mysqlGroupBox.Name = "mysqlGroupBox";
@@ -693,15 +693,15 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlPasswordLabel.TabIndex = 15;
             this.mysqlPasswordLabel.Text = "Password:";
             // 
-            // mysqlUserLbel
+            // mysqlUserLabel
             // 
-            this.mysqlUserLbel.AutoSize = true;
-            this.mysqlUserLbel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
-            this.mysqlUserLbel.Location = new System.Drawing.Point(6, 110);
-            this.mysqlUserLbel.Name = "mysqlUserLbel";
-            this.mysqlUserLbel.Size = new System.Drawing.Size(47, 17);
-            this.mysqlUserLbel.TabIndex = 14;
-            this.mysqlUserLbel.Text = "User:";
+            this.mysqlUserLabel.AutoSize = true;
+            this.mysqlUserLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.mysqlUserLabel.Location = new System.Drawing.Point(6, 110);
+            this.mysqlUserLabel.Name = "mysqlUserLabel";
+            this.mysqlUserLabel.Size = new System.Drawing.Size(47, 17);
+            this.mysqlUserLabel.TabIndex = 14;
+            this.mysqlUserLabel.Text = "User:";
             // 
             // mysqlHostLabel
             // 

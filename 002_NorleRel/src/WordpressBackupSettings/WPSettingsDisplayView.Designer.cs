@@ -41,8 +41,8 @@ namespace NorleRel.WordpressBackupSettings
             this.ftpPasswordLabel = new System.Windows.Forms.Label();
             this.ftpUserNameLabel = new System.Windows.Forms.Label();
             this.ftpHostLabel = new System.Windows.Forms.Label();
-            this.button1 = new System.Windows.Forms.Button();
-            this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.configureButton = new System.Windows.Forms.Button();
+            this.sshGroupBox = new System.Windows.Forms.GroupBox();
             this.sshPasswordTextLabel = new System.Windows.Forms.Label();
             this.sshUserTextLabel = new System.Windows.Forms.Label();
             this.sshPortTextLabel = new System.Windows.Forms.Label();
@@ -51,7 +51,7 @@ namespace NorleRel.WordpressBackupSettings
             this.sshPasswordLabel = new System.Windows.Forms.Label();
             this.sshUserLabel = new System.Windows.Forms.Label();
             this.sshHostLabel = new System.Windows.Forms.Label();
-            this.groupBox2 = new System.Windows.Forms.GroupBox();
+            this.mysqlGroupBox = new System.Windows.Forms.GroupBox();
             this.mysqlDatabaseTextLabel = new System.Windows.Forms.Label();
             this.mysqlPasswordTextLabel = new System.Windows.Forms.Label();
             this.mysqlUserTextLabel = new System.Windows.Forms.Label();
@@ -60,11 +60,11 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlDatabaseLabel = new System.Windows.Forms.Label();
             this.mysqlPortLabel = new System.Windows.Forms.Label();
             this.mysqlPasswordLabel = new System.Windows.Forms.Label();
-            this.mysqlUserLbel = new System.Windows.Forms.Label();
+            this.mysqlUserLabel = new System.Windows.Forms.Label();
             this.mysqlHostLabel = new System.Windows.Forms.Label();
             this.ftpGroupBox.SuspendLayout();
-            this.groupBox1.SuspendLayout();
-            this.groupBox2.SuspendLayout();
+            this.sshGroupBox.SuspendLayout();
+            this.mysqlGroupBox.SuspendLayout();
             this.SuspendLayout();
             // 
             // ftpGroupBox
@@ -204,32 +204,32 @@ namespace NorleRel.WordpressBackupSettings
             this.ftpHostLabel.TabIndex = 0;
             this.ftpHostLabel.Text = "Host:";
             // 
-            // button1
+            // configureButton
             // 
-            this.button1.Location = new System.Drawing.Point(363, 150);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Configure";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.configureButton.Location = new System.Drawing.Point(363, 150);
+            this.configureButton.Name = "configureButton";
+            this.configureButton.Size = new System.Drawing.Size(75, 23);
+            this.configureButton.TabIndex = 1;
+            this.configureButton.Text = "Configure";
+            this.configureButton.UseVisualStyleBackColor = true;
+            this.configureButton.Click += new System.EventHandler(this.configureButton_Click);
             // 
-            // groupBox1
+            // sshGroupBox
             // 
-            this.groupBox1.Controls.Add(this.sshPasswordTextLabel);
-            this.groupBox1.Controls.Add(this.sshUserTextLabel);
-            this.groupBox1.Controls.Add(this.sshPortTextLabel);
-            this.groupBox1.Controls.Add(this.sshHostTextLabel);
-            this.groupBox1.Controls.Add(this.sshPortLabel);
-            this.groupBox1.Controls.Add(this.sshPasswordLabel);
-            this.groupBox1.Controls.Add(this.sshUserLabel);
-            this.groupBox1.Controls.Add(this.sshHostLabel);
-            this.groupBox1.Location = new System.Drawing.Point(152, 3);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(140, 141);
-            this.groupBox1.TabIndex = 2;
-            this.groupBox1.TabStop = false;
-            this.groupBox1.Text = "SSH";
+            this.sshGroupBox.Controls.Add(this.sshPasswordTextLabel);
+            this.sshGroupBox.Controls.Add(this.sshUserTextLabel);
+            this.sshGroupBox.Controls.Add(this.sshPortTextLabel);
+            this.sshGroupBox.Controls.Add(this.sshHostTextLabel);
+            this.sshGroupBox.Controls.Add(this.sshPortLabel);
+            this.sshGroupBox.Controls.Add(this.sshPasswordLabel);
+            this.sshGroupBox.Controls.Add(this.sshUserLabel);
+            this.sshGroupBox.Controls.Add(this.sshHostLabel);
+            this.sshGroupBox.Location = new System.Drawing.Point(152, 3);
+            this.sshGroupBox.Name = "sshGroupBox";
+            this.sshGroupBox.Size = new System.Drawing.Size(140, 141);
+            this.sshGroupBox.TabIndex = 2;
+            this.sshGroupBox.TabStop = false;
+            this.sshGroupBox.Text = "SSH";
             // 
             // sshPasswordTextLabel
             // 
@@ -307,24 +307,24 @@ namespace NorleRel.WordpressBackupSettings
             this.sshHostLabel.TabIndex = 4;
             this.sshHostLabel.Text = "Host:";
             // 
-            // groupBox2
+            // mysqlGroupBox
             // 
-            this.groupBox2.Controls.Add(this.mysqlDatabaseTextLabel);
-            this.groupBox2.Controls.Add(this.mysqlPasswordTextLabel);
-            this.groupBox2.Controls.Add(this.mysqlUserTextLabel);
-            this.groupBox2.Controls.Add(this.mysqlPortTextLabel);
-            this.groupBox2.Controls.Add(this.mysqlHostTextLabel);
-            this.groupBox2.Controls.Add(this.mysqlDatabaseLabel);
-            this.groupBox2.Controls.Add(this.mysqlPortLabel);
-            this.groupBox2.Controls.Add(this.mysqlPasswordLabel);
-            this.groupBox2.Controls.Add(this.mysqlUserLbel);
-            this.groupBox2.Controls.Add(this.mysqlHostLabel);
-            this.groupBox2.Location = new System.Drawing.Point(298, 3);
-            this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Size = new System.Drawing.Size(140, 141);
-            this.groupBox2.TabIndex = 3;
-            this.groupBox2.TabStop = false;
-            this.groupBox2.Text = "MySQL";
+            this.mysqlGroupBox.Controls.Add(this.mysqlDatabaseTextLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlPasswordTextLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlUserTextLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlPortTextLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlHostTextLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlDatabaseLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlPortLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlPasswordLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlUserLabel);
+            this.mysqlGroupBox.Controls.Add(this.mysqlHostLabel);
+            this.mysqlGroupBox.Location = new System.Drawing.Point(298, 3);
+            this.mysqlGroupBox.Name = "mysqlGroupBox";
+            this.mysqlGroupBox.Size = new System.Drawing.Size(140, 141);
+            this.mysqlGroupBox.TabIndex = 3;
+            this.mysqlGroupBox.TabStop = false;
+            this.mysqlGroupBox.Text = "MySQL";
             // 
             // mysqlDatabaseTextLabel
             // 
@@ -401,15 +401,15 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlPasswordLabel.TabIndex = 10;
             this.mysqlPasswordLabel.Text = "Password:";
             // 
-            // mysqlUserLbel
+            // mysqlUserLabel
             // 
-            this.mysqlUserLbel.AutoSize = true;
-            this.mysqlUserLbel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
-            this.mysqlUserLbel.Location = new System.Drawing.Point(6, 79);
-            this.mysqlUserLbel.Name = "mysqlUserLbel";
-            this.mysqlUserLbel.Size = new System.Drawing.Size(37, 13);
-            this.mysqlUserLbel.TabIndex = 9;
-            this.mysqlUserLbel.Text = "User:";
+            this.mysqlUserLabel.AutoSize = true;
+            this.mysqlUserLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
+            this.mysqlUserLabel.Location = new System.Drawing.Point(6, 79);
+            this.mysqlUserLabel.Name = "mysqlUserLabel";
+            this.mysqlUserLabel.Size = new System.Drawing.Size(37, 13);
+            this.mysqlUserLabel.TabIndex = 9;
+            this.mysqlUserLabel.Text = "User:";
             // 
             // mysqlHostLabel
             // 
@@ -425,19 +425,19 @@ namespace NorleRel.WordpressBackupSettings
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this.groupBox2);
-            this.Controls.Add(this.groupBox1);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.mysqlGroupBox);
+            this.Controls.Add(this.sshGroupBox);
+            this.Controls.Add(this.configureButton);
             this.Controls.Add(this.ftpGroupBox);
             this.Location = new System.Drawing.Point(5, 80);
             this.Name = "WPSettingsDisplayView";
             this.Size = new System.Drawing.Size(441, 177);
             this.ftpGroupBox.ResumeLayout(false);
             this.ftpGroupBox.PerformLayout();
-            this.groupBox1.ResumeLayout(false);
-            this.groupBox1.PerformLayout();
-            this.groupBox2.ResumeLayout(false);
-            this.groupBox2.PerformLayout();
+            this.sshGroupBox.ResumeLayout(false);
+            this.sshGroupBox.PerformLayout();
+            this.mysqlGroupBox.ResumeLayout(false);
+            this.mysqlGroupBox.PerformLayout();
             this.ResumeLayout(false);
 
         }

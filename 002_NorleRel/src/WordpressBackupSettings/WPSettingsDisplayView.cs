@@ -13,16 +13,16 @@ namespace NorleRel.WordpressBackupSettings
         private Label ftpUserNameLabel;
         private Label ftpPasswordLabel;
         private Label ftpPortLabel;
-        private Button button1;
-        private GroupBox groupBox1;
+        private Button configureButton;
+        private GroupBox sshGroupBox;
         private Label sshPortLabel;
         private Label sshPasswordLabel;
         private Label sshUserLabel;
         private Label sshHostLabel;
-        private GroupBox groupBox2;
+        private GroupBox mysqlGroupBox;
         private Label mysqlPortLabel;
         private Label mysqlPasswordLabel;
-        private Label mysqlUserLbel;
+        private Label mysqlUserLabel;
         private Label mysqlHostLabel;
         private Label mysqlDatabaseLabel;
         private Label ftpUserNameTextLabel;
@@ -136,7 +136,7 @@ namespace NorleRel.WordpressBackupSettings
             this.mysqlUserTextLabel.Text = StringTrunkator.Truncate(user, 13);
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void configureButton_Click(object sender, EventArgs e)
         {
             // Each click builds a fresh model, configurator and presenter. ShowDialog blocks until
             // the dialog closes.
