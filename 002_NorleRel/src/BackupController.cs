@@ -213,8 +213,7 @@ namespace NorleRel
                 session.Open(sessionOptions);
 
                 // Synchronize files
-                SynchronizationResult synchronizationResult;
-                synchronizationResult = session.SynchronizeDirectories(
+                SynchronizationResult synchronizationResult = session.SynchronizeDirectories(
                     SynchronizationMode.Local, 
                     backupDestination, 
                     NorleRelConfigProvider.Instance.FTPWPDirectory, 

@@ -47,7 +47,7 @@ namespace NorleRel
             }
             else if (ex is SshAuthenticationException)
             {
-                message = string.Format("Access denied. Please check your SSH credentials.");
+                message = "Access denied. Please check your SSH credentials.";
             }
             else
             {

@@ -32,7 +32,7 @@ namespace NorleRel
             {
                 ProgramRunner program = new ProgramRunner();
 
-                NorleRelConfigProvider c = NorleRelConfigProvider.Instance;
+                NorleRelConfigProvider config = NorleRelConfigProvider.Instance;
 
                 int appCode = 6;
                 string deployUrl = "https://www.vendor.example/deploy/app";

@@ -7,9 +7,9 @@ namespace NorleRel
     /// </summary>
     internal class SettingsAreNotSetException : Exception
     {
-        public SettingsAreNotSetException(string properyName)
+        public SettingsAreNotSetException(string propertyName)
         {
-            this.PropertyName = properyName;
+            this.PropertyName = propertyName;
         }
 
         public string PropertyName
